@@ -1,0 +1,7 @@
+namespace LorviTix
+{
+    public interface ICategoryViewModel
+    {
+        void ExecuteSelected();
+    }
+}

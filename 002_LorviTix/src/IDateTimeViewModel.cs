@@ -1,0 +1,9 @@
+using System;
+
+namespace LorviTix
+{
+    public interface IDateTimeViewModel
+    {
+        DateTime DateTime { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace LorviTix
+{
+    public interface IGroupableViewModel
+    {
+        string GroupLabel { get; }
+        string GroupSubLabel { get; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace LorviTix
+{
+    public interface IImageInfo
+    {
+        Tuple<int, int> GetImageWidthAndHeight(Byte[] imageData);
+    }
+}

@@ -1,0 +1,9 @@
+using System.Windows.Input;
+
+namespace LorviTix
+{
+    public interface IListViewModel
+    {
+        ICommand ItemSelectedCommand { get; }
+    }
+}

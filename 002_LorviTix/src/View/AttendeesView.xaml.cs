@@ -1,0 +1,24 @@
+using FreshMvvm;
+using LorviTix.UI;
+using LorviTix.UI.Popup;
+using LorviTix.Util;
+using LorviTix.View.Popups;
+using LorviTix.ViewModel;
+using LorviTix.ViewModel.MenuPages;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace LorviTix.View
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class AttendeesView : EventPageViewBase
+    {
+        public AttendeesView()
+        {
+            // Builds the controls declared in AttendeesView.xaml; without this call the page shows
+            // nothing.
+            InitializeComponent();
+        }
+    }
+}
