@@ -78,9 +78,9 @@ namespace Xamarin.Forms
 
         public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
 
-        public void OpenUriAction(Uri uri) => Phone.Show($"[open] {uri}");
+        public void OpenUriAction(Uri uri) => Driver.Show($"[open] {uri}");
 
-        public void QuitApplication() => Phone.Show("[quit]");
+        public void QuitApplication() => Driver.Show("[quit]");
 
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(0, 0));
     }

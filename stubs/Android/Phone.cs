@@ -2,7 +2,6 @@
 // (which page shows, alerts and action sheets printed and answered), and the inputs that whoever
 // drives the phone gives it.
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -20,26 +19,10 @@ namespace Headless
         /// <summary>Where the app's stored properties and the device's files are kept.</summary>
         public static string DataFolder { get; set; } = Path.Combine(Path.GetTempPath(), "lorvitix-phone");
 
-        /// <summary>What the phone shows is printed here.</summary>
-        public static TextWriter Out { get; set; } = Console.Out;
-
-        /// <summary>Answers to the next alerts and action sheets, by button text; none means cancel.</summary>
-        public static ConcurrentQueue<string> Answers { get; } = new ConcurrentQueue<string>();
-
-        /// <summary>Everything printed so far, line by line.</summary>
-        public static List<string> Shown { get; } = new List<string>();
-
         /// <summary>Exceptions that reached the main loop unhandled (a crash on a real phone).</summary>
         public static List<Exception> Crashes { get; } = new List<Exception>();
 
         public static bool IsMainThread => _loop != null && _loop.IsLoopThread;
-
-        public static void Show(string line)
-        {
-            lock (Shown)
-                Shown.Add(line);
-            Out?.WriteLine(line);
-        }
 
         /// <summary>Starts the main loop and the activity on it, as the launcher does.</summary>
         public static void Start<TActivity>() where TActivity : Android.App.Activity, new()
@@ -106,7 +89,7 @@ namespace Headless
             {
                 page.IsPlatformEnabled = true;
                 if (!_visible.Contains(page) && !(page is NavigationPage) && !(page is FlyoutPage))
-                    Show($"[page] {Describe(page)}");
+                    Driver.Show($"[page] {Describe(page)}");
                 page.SendAppearing();
             }
             _visible = visible;
@@ -134,17 +117,17 @@ namespace Headless
 
         internal static void Alert(AlertArguments alert)
         {
-            Answers.TryDequeue(out var answer);
+            Driver.Answers.TryDequeue(out var answer);
             var accepted = answer != null && answer == alert.Accept;
-            Show($"[alert] {alert.Title} | {alert.Message} [{alert.Accept}/{alert.Cancel}] -> {(accepted ? alert.Accept : alert.Cancel)}");
+            Driver.Show($"[alert] {alert.Title} | {alert.Message} [{alert.Accept}/{alert.Cancel}] -> {(accepted ? alert.Accept : alert.Cancel)}");
             alert.SetResult(accepted);
         }
 
         internal static void ActionSheet(ActionSheetArguments sheet)
         {
-            Answers.TryDequeue(out var answer);
+            Driver.Answers.TryDequeue(out var answer);
             var choice = sheet.Buttons.Contains(answer) || answer == sheet.Destruction ? answer : sheet.Cancel;
-            Show($"[action sheet] {sheet.Title} [{string.Join("/", sheet.Buttons)}] -> {choice}");
+            Driver.Show($"[action sheet] {sheet.Title} [{string.Join("/", sheet.Buttons)}] -> {choice}");
             sheet.SetResult(choice);
         }
 
@@ -152,7 +135,7 @@ namespace Headless
         {
             lock (Crashes)
                 Crashes.Add(ex);
-            Show($"[crash] {ex}");
+            Driver.Show($"[crash] {ex}");
         }
     }
 
