@@ -343,7 +343,7 @@ namespace LorviTix
                     // The device's UTC clock, not a server time, becomes the "since" value for the
                     // next request.
                     _localizerModel.LastDataUpdate = DateTime.UtcNow;
-                    _localStorage.SaveObject("LanguageLocalization", _localizerModel);
+                    _localStorage.SaveObject<LocalizerModel>("LanguageLocalization", _localizerModel);
                     // Set even when the received list was empty, because an empty list still
                     // counts as a successful update.
                     this.IsAppLanguagesLoaded = true;

@@ -97,6 +97,9 @@ namespace Headless
 
         static List<Page> _visible = new List<Page>();
 
+        /// <summary>The page the user sees: the top page of the navigation stack on screen.</summary>
+        public static Page CurrentPage => Run(() => _visible.LastOrDefault(p => !(p is NavigationPage) && !(p is FlyoutPage)));
+
         static IEnumerable<Page> Visible(Page page)
         {
             if (page == null)
@@ -111,7 +114,15 @@ namespace Headless
 
         static string Describe(Page page)
         {
-            var name = page.BindingContext?.GetType().GetProperty("PageName")?.GetValue(page.BindingContext) as string;
+            string name = null;
+            try
+            {
+                name = page.BindingContext?.GetType().GetProperty("PageName")?.GetValue(page.BindingContext) as string;
+            }
+            catch (System.Reflection.TargetInvocationException)
+            {
+                // A page without a name of its own shows none.
+            }
             return string.IsNullOrWhiteSpace(name) ? page.GetType().Name : $"{page.GetType().Name}: {name}";
         }
 

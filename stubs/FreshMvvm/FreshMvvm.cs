@@ -54,6 +54,7 @@ namespace FreshMvvm
     public interface IPageModelCoreMethods
     {
         Task PushPageModel<T>(object data, bool modal = false, bool animate = true) where T : FreshBasePageModel;
+        Task PopPageModel(bool modal = false, bool animate = true);
     }
 
     class PageModelCoreMethods : IPageModelCoreMethods
@@ -67,6 +68,14 @@ namespace FreshMvvm
                 await navigation.Navigation.PushModalAsync(page, animate);
             else
                 await navigation.PushAsync(page, animate);
+        }
+
+        public async Task PopPageModel(bool modal = false, bool animate = true)
+        {
+            if (modal)
+                await FreshNavigationContainer.Latest.Navigation.PopModalAsync(animate);
+            else
+                await FreshNavigationContainer.Latest.PopAsync(animate);
         }
     }
 

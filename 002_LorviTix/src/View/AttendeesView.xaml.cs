@@ -1,10 +1,6 @@
 using FreshMvvm;
 using LorviTix.UI;
-using LorviTix.UI.Popup;
-using LorviTix.Util;
-using LorviTix.View.Popups;
 using LorviTix.ViewModel;
-using LorviTix.ViewModel.MenuPages;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,9 +1,5 @@
-using LorviTix.Utils;
-using Plugin.Calendars;
-using System.Runtime.CompilerServices;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using Plugin.SimpleAudioPlayer;
 using Xamarin.Forms.Xaml;
 
 namespace LorviTix.View {

@@ -1,4 +1,3 @@
-using LorviTix.Resources;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,4 +1,3 @@
-using LorviTix.ViewModel.DetailPages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

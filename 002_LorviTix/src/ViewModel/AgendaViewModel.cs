@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using LorviTix.Api;
-using LorviTix.ViewModel.Events;
 using Xamarin.Forms;
 
 namespace LorviTix.ViewModel

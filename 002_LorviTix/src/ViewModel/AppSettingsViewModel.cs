@@ -6,7 +6,6 @@ using Xamarin.Forms;
 using LorviTix.Api;
 using LorviTix.Data;
 using LorviTix.Model;
-using LorviTix.Localize;
 
 namespace LorviTix.ViewModel
 {

@@ -385,7 +385,7 @@ namespace LorviTix.ViewModel
                     Title = this.Model.Title,
                     CompanyName = this.Model.CompanyName,
                     RegistrationType = this.Model.RegistrationType,
-                    RegCategory = RegCategory.Attendee
+                    RegCategory = (int)RegCategory.Attendee
                 });
 
                 // Generate a Chat Id unique with both Confirmation Numbers (Order the list each time to keep the originator and responder on the same chat scope).

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 
 using LorviTix.Model;
-using LorviTix.Localize;
 
 namespace LorviTix.ViewModel
 {

@@ -83,7 +83,7 @@ namespace LorviTix.ViewModel
             // Persists chat history here when the model has flagged unsaved changes.
             if (Model.IsSaveRequired)
             {
-                _localStorage.SaveObject(Model.HistoryFileName, Model.History);
+                _localStorage.SaveObject<ChatStorageModel>(Model.HistoryFileName, Model.History);
             }
 
             //  Check for inbound chat while logged in but not in chat.

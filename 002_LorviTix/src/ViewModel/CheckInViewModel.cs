@@ -5,8 +5,6 @@ using System.Reflection;
 using System.Threading.Tasks;
 using LorviTix.Api;
 using LorviTix.Model;
-using LorviTix.Localization;
-using LorviTix.Helper;
 using LorviTix.Api.Dto;
 using FreshMvvm;
 using System.Windows.Input;
@@ -51,7 +49,7 @@ namespace LorviTix.ViewModel
         protected override void ViewIsAppearing(object sender, EventArgs e)
         {
             // Refreshes the running totals each time the page is shown.
-            UpdateDataFromApi();
+            UpdateDataFromApi(true, true, false);
         }
 
         protected override async Task OnDataUpdated()
@@ -580,7 +578,7 @@ namespace LorviTix.ViewModel
             }
 
             //We are updating these values after the alert for speed - if we do it before the user has to wait while they are updating.
-            UpdateDataFromApi();
+            UpdateDataFromApi(true, true, false);
 
             // Closes the manual entry panel after any attempt, success or failure.
             if (IsShowManualCheckIn)

@@ -1,6 +1,5 @@
 using System;
 using LorviTix.Model;
-using LorviTix.Localize;
 
 namespace LorviTix.ViewModel
 {

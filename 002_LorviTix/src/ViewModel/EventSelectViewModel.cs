@@ -140,12 +140,12 @@ namespace LorviTix.ViewModel
 
         public Color DataEntryBackgroundColor
         {
-            get { return Color.FromHex("#FFFFFF"); }
+            get { return Xamarin.Forms.Color.FromHex("#FFFFFF"); }
         }
 
         public Color DataEntryTextColor
         {
-            get { return Color.FromHex("#333333"); }
+            get { return Xamarin.Forms.Color.FromHex("#333333"); }
         }
 
         public ImageSource AppLogo
@@ -307,8 +307,8 @@ namespace LorviTix.ViewModel
                 IsFindingEvent = true;
                 // Stored before the network call so the entered code survives a failed or
                 // interrupted search.
-                _localStorage.SaveObject("AppDataVersion", "3.32");
-                _localStorage.SaveObject("CurrentEventSelect", Model);
+                _localStorage.SaveObject<string>("AppDataVersion", "3.32");
+                _localStorage.SaveObject<EventSelectModel>("CurrentEventSelect", Model);
                 App.EventCode = Model.EventCode;
                 var appUser = await _mobileApi.GetAppUser(_appSettings.ServerUrl, Model.EventCode);
                 if (appUser != null)
@@ -324,9 +324,8 @@ namespace LorviTix.ViewModel
                     eventModel.ApiSettings.Username = appUser.UserName;
                     eventModel.ApiSettings.Password = appUser.Password;
                     eventModel.ApiSettings.ServerUrl = _appSettings.ServerUrl;
-                    // Credentials from the app user lookup are used for this load and then
-                    // cleared.
-                    if (await _modelDataUpdater.UpdateModelData(eventModel, requeryData: true, loadCache: false, clearCredentials: true))
+                    // Loads what the event shows before login: its settings, menu and branding.
+                    if (await _modelDataUpdater.UpdateModelData(eventModel, fullDataRefresh: true, throwDataConnectionExceptions: true, preLoginDataOnly: true))
                     {
                         var eventNow = eventModel.EventTimeNow;
                         // Same window rule as the menu: before AllowAccessOn the event is not open
@@ -342,7 +341,7 @@ namespace LorviTix.ViewModel
                             return;
                         }
                         eventModel.Login.Event = eventModel;
-                        await _modelDataUpdater.UpdateModelData(eventModel.Login, requeryData: true, loadCache: false, clearCredentials: false);
+                        await _modelDataUpdater.UpdateModelData(eventModel.Login, fullDataRefresh: true, throwDataConnectionExceptions: true);
                         // Saved login values are reused only for the same event id they were
                         // stored with.
                         if (App.AppConfig.PersistLoginCredentials && _localStorage.LoadObject<int>("CurrentEventId") == Model.EventId)

@@ -967,7 +967,7 @@ namespace LorviTix.ViewModel
                             {
                                 await EventMenuViewModel.Current.NavigateToMenuItem<SocialFeedViewModel>(
                                     Model.SocialFeed.PageType.ToString(),
-                                    data: Model.SocialFeed);
+                                    model: Model.SocialFeed);
                             });
                         }
                     }
@@ -1096,7 +1096,7 @@ namespace LorviTix.ViewModel
                                 {
                                     await EventMenuViewModel.Current.NavigateToMenuItem<ChatViewModel>(
                                         Model.Chat.PageType.ToString(),
-                                        data: Model.Chat);
+                                        model: Model.Chat);
                                 });
                             }
                         }

@@ -141,7 +141,7 @@ namespace LorviTix.ViewModel
         public bool IsCompanyNameEnabled => Model.IsCompanyNameEnabled && !string.IsNullOrWhiteSpace(Model.CompanyName);
         public bool IsEmailEnabled => Model.IsEmailEnabled && !string.IsNullOrWhiteSpace(Model.Email);
         public bool IsMobilePhoneEnabled => Model.IsMobilePhoneEnabled && !string.IsNullOrWhiteSpace(Model.MobilePhone);
-        public bool IsShowInAttendeeListEnabled => Model.RegCategory == RegCategory.User
+        public bool IsShowInAttendeeListEnabled => Model.RegCategory == RegCategory.Attendee
             && Model.IsShowInAttendeeListEnabled && Model.Event.Attendees.IsMenuItem;
         public bool IsShowInChatListEnabled => false;
         public bool IsLinkedInEnabled => Model.IsLinkedInUrlEnabled && !string.IsNullOrWhiteSpace(Model.LinkedInUrl);

@@ -17,7 +17,7 @@ namespace LorviTix.ViewModel
 	public class MyScheduleViewModel : SearchPageViewModelBase<MyScheduleDetailViewModel, MyScheduleModel>, IListViewModel
 	{
 		public MyScheduleViewModel()
-			: base(allowRemov:true)
+			: base(groupItems: true)
 		{
 		}
 

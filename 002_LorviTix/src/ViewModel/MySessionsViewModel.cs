@@ -20,7 +20,7 @@ namespace LorviTix.ViewModel
 		private IModelDataUpdater _modelDataUpdater;
 
 		public MySessionsViewModel(IMobileApi mobileApi, IModelDataUpdater modelDataUpdater) :
-			base(allowRemov: true)
+			base(groupItems: true)
 		{
 			_mobileApi = mobileApi;
 			_modelDataUpdater = modelDataUpdater;

@@ -25,7 +25,7 @@ namespace LorviTix.ViewModel
         private PhotoBrowser _photoBrowser = new PhotoBrowser();
 
 
-        public PhotosViewModel(IMobileApi mobileApi) : base(startUpdateProgressAnimation: true)
+        public PhotosViewModel(IMobileApi mobileApi) : base(updateDataOnFirstView: true)
         {
             _mobileApi = mobileApi;
         }
@@ -167,7 +167,7 @@ namespace LorviTix.ViewModel
                     // A successful delete reloads the gallery from the API and then closes the
                     // viewer, because the rebuilt Photos list no longer matches the index the
                     // viewer was showing.
-                    UpdateDataFromApi(redrawAfterSave: true, force: false, silentMode: false);
+                    UpdateDataFromApi(forceRefresh: true, fullDataRefresh: false, reportDataConnectionErrors: true);
                     BackToGallery();
                 }
             }
@@ -404,7 +404,7 @@ namespace LorviTix.ViewModel
                 // shows the upload-failed alert.
                 if (success)
                 {
-                    UpdateDataFromApi(redrawAfterSave: true, force: false, silentMode: false);
+                    UpdateDataFromApi(forceRefresh: true, fullDataRefresh: false, reportDataConnectionErrors: true);
                 }
                 else
                 {
@@ -503,7 +503,7 @@ namespace LorviTix.ViewModel
 
                 if (success)
                 {
-                    UpdateDataFromApi(redrawAfterSave: true, force: false, silentMode: false);
+                    UpdateDataFromApi(forceRefresh: true, fullDataRefresh: false, reportDataConnectionErrors: true);
                 }
                 else
                 {

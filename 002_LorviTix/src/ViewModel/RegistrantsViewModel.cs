@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Windows.Input;
 using LorviTix.Api;
 using LorviTix.Model;
-using LorviTix.Localize;
 
 namespace LorviTix.ViewModel
 {

@@ -14,7 +14,6 @@ using Plugin.Calendars.Abstractions;
 using LorviTix.Api;
 using LorviTix.Api.Dto;
 using LorviTix.Data;
-using LorviTix.Mobile;
 using LorviTix.Model;
 using LorviTix.UI;
 using WebUtility = System.Net.WebUtility;

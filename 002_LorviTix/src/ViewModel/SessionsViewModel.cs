@@ -26,7 +26,7 @@ namespace LorviTix.ViewModel
         private ICommand _itemSelectedCommand;
 
         public SessionsViewModel(IMobileApi mobileApi, IModelDataUpdater modelDataUpdater) :
-            base(useAutoRefresh: true, refreshInterval: 0)
+            base(groupItems: true, maxSearchResults: 0)
         {
             _mobileApi = mobileApi;
             _modelDataUpdater = modelDataUpdater;

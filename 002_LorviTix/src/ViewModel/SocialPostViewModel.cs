@@ -232,10 +232,10 @@ namespace LorviTix.ViewModel
                 if (string.Equals(_enteredCommentText, value, StringComparison.Ordinal)) return;
                 _enteredCommentText = value;
 
-                RaisePropertyChanged(nameof(CommentText), true);
-                RaisePropertyChanged(nameof(HasCommentText), true);
+                RaisePropertyChanged(nameof(CommentText));
+                RaisePropertyChanged(nameof(HasCommentText));
 
-                RaisePropertyChanged(nameof(_commentText), true);
+                RaisePropertyChanged(nameof(_commentText));
             }
         }
 

@@ -1,0 +1,6 @@
+namespace LorviTix.Model
+{
+    public class ExhibitorDetailModel : CompanyDetailModel<ExhibitorsModel>
+    {
+    }
+}

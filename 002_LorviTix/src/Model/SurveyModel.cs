@@ -1,0 +1,7 @@
+namespace LorviTix.Model
+{
+    public class SurveyModel : DataUpdatePageModelBase
+    {
+        public string PageUrl { get; set; }
+    }
+}

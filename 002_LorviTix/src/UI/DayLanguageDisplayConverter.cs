@@ -1,0 +1,30 @@
+using System;
+using System.Globalization;
+using Xamarin.Forms;
+
+namespace LorviTix.UI
+{
+    /// <summary>
+    /// The day of the week, named in the app's language.
+    /// </summary>
+    public class DayLanguageDisplayConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return value is DateTime dateTime ? ConvertString(dateTime) : string.Empty;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>
+        /// For example "Thursday" in English.
+        /// </summary>
+        public static string ConvertString(DateTime dateTime)
+        {
+            return dateTime.ToString("dddd", Localizer.Instance?.CurrentCulture ?? CultureInfo.CurrentCulture);
+        }
+    }
+}
