@@ -22,19 +22,27 @@ namespace LorviTix
         /// </summary>
         const string APP_DATA_VERSION = "3.32";
 
+        static bool _servicesRegistered;
+
         public App()
         {
             InitializeComponent();
 
-            FreshIOC.Container.Register<ILocalStorage, LocalStorage>();
-            FreshIOC.Container.Register<IMobileApi, MobileApi>();
-            FreshIOC.Container.Register<IModelDataUpdater, ModelDataUpdater>();
-            FreshIOC.Container.Register<IEventManager, EventManager>();
-            FreshIOC.Container.Register<ISocialHub, SocialHub>();
-            FreshIOC.Container.Register<IChatHub, ChatHub>();
-            FreshIOC.Container.Register<INotificationSegmentation, NotificationSegmentation>();
-            DependencyService.Register<IDialogService, DialogService>();
-            FreshPageModelResolver.PageModelMapper = new MvvmMapper();
+            // The services live as long as the process, as EventManager keeps them; an App made
+            // again, when Android recreates the activity, uses the same ones.
+            if (!_servicesRegistered)
+            {
+                FreshIOC.Container.Register<ILocalStorage, LocalStorage>();
+                FreshIOC.Container.Register<IMobileApi, MobileApi>();
+                FreshIOC.Container.Register<IModelDataUpdater, ModelDataUpdater>();
+                FreshIOC.Container.Register<IEventManager, EventManager>();
+                FreshIOC.Container.Register<ISocialHub, SocialHub>();
+                FreshIOC.Container.Register<IChatHub, ChatHub>();
+                FreshIOC.Container.Register<INotificationSegmentation, NotificationSegmentation>();
+                DependencyService.Register<IDialogService, DialogService>();
+                FreshPageModelResolver.PageModelMapper = new MvvmMapper();
+                _servicesRegistered = true;
+            }
 
             Localizer.Init();
 

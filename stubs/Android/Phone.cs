@@ -29,6 +29,7 @@ namespace Headless
         {
             Stop();
             Directory.CreateDirectory(DataFolder);
+            _visible = new List<Page>();
             _loop = new MainLoop();
             Run(() => new TActivity().Create(new Android.OS.Bundle()));
         }
