@@ -61,6 +61,14 @@ namespace LorviTix
             NavigateToNonEventPage<EventSelectViewModel>(null);
         }
 
+        /// <summary>
+        /// Back from the background, the event's data is brought up to date.
+        /// </summary>
+        protected override void OnResume()
+        {
+            FreshIOC.Container.Resolve<IEventManager>().RefreshEventData();
+        }
+
         public static AppConfig AppConfig { get; } = new AppConfig();
 
         /// <summary>

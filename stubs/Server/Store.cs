@@ -20,7 +20,8 @@ namespace EventServer
         public Store(string dataFile)
         {
             _root = JsonNode.Parse(File.ReadAllText(dataFile)).AsObject();
-            var start = DateTime.UtcNow;
+            // The file's data is older than anything changed while the server runs.
+            var start = DateTime.UtcNow.AddMinutes(-1);
             foreach (var ev in Events)
                 foreach (var list in ev.AsObject().Where(p => p.Value is JsonArray).ToList())
                     foreach (var record in list.Value.AsArray().OfType<JsonObject>())

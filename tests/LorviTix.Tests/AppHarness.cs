@@ -85,8 +85,8 @@ namespace LorviTix.Tests
                 login.Credential2 = credential2;
                 login.LoginCommand.Execute(null);
             });
-            WaitFor<EventDataUpdateViewModel>();
-            Assert.True(Phone.WaitUntil(() => !(Phone.CurrentPage?.BindingContext is EventDataUpdateViewModel), 30), "the data update did not end");
+            Assert.True(Phone.WaitUntil(() => Phone.CurrentPage?.BindingContext is var page && !(page is EventLoginViewModel) && !(page is EventDataUpdateViewModel), 30),
+                $"no home page; shown: {string.Join(" / ", Shown.TakeLast(5))}");
             return EventMenuViewModel.Current;
         }
 
