@@ -90,6 +90,13 @@ namespace LorviTix.Tests
             return EventMenuViewModel.Current;
         }
 
+        /// <summary>Opens a page from the event's menu and gives its view model.</summary>
+        public T Open<T>(string pageName) where T : class
+        {
+            Run(() => EventMenuViewModel.Current.ItemSelectedCommand.Execute(EventViewModel.Current.EventPages.First(p => p.PageName == pageName)));
+            return WaitFor<T>();
+        }
+
         public void Run(Action action) => Phone.Run(action);
 
         public T Run<T>(Func<T> function) => Phone.Run(function);

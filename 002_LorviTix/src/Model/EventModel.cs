@@ -146,15 +146,18 @@ namespace LorviTix.Model
 
         public CustomPageModel CustomPage05 { get; set; } = Page<CustomPageModel>(EventPage.CustomPage05);
 
-        public DataUpdatePageModelBase AboutPage { get; set; } = Page<DataUpdatePageModelBase>(EventPage.AboutUs);
+        public DataUpdatePageModelBase AboutPage { get; set; } = Page<DataUpdatePageModelBase>(EventPage.AboutUs, 0xF05A);
 
-        public DataUpdatePageModelBase RefreshEventData { get; set; } = Page<DataUpdatePageModelBase>(EventPage.RefreshEventData);
+        public DataUpdatePageModelBase RefreshEventData { get; set; } = Page<DataUpdatePageModelBase>(EventPage.RefreshEventData, 0xF021);
 
-        public DataUpdatePageModelBase Logout { get; set; } = Page<DataUpdatePageModelBase>(EventPage.Logout);
+        public DataUpdatePageModelBase Logout { get; set; } = Page<DataUpdatePageModelBase>(EventPage.Logout, 0xF2F5);
 
-        static T Page<T>(EventPage pageType) where T : DataUpdatePageModelBase, new()
+        /// <summary>
+        /// A page of the event; its name and icon come with its menu item, else it keeps these.
+        /// </summary>
+        static T Page<T>(EventPage pageType, int iconCode = 0xF15B) where T : DataUpdatePageModelBase, new()
         {
-            return new T { PageType = pageType, PageName = new LocalizedString() };
+            return new T { PageType = pageType, PageName = new LocalizedString(), PageIcon = new FontIconModel { IconCode = iconCode, FontFamily = FontIconFamily.Solid } };
         }
     }
 }
