@@ -90,6 +90,18 @@ namespace LorviTix.Tests
             return EventMenuViewModel.Current;
         }
 
+        /// <summary>Logs in as the attendee and confirms the profile, which opens the home page.</summary>
+        public void LogInAndConfirm(string code = "DEMO24", string credential1 = "ABC12345", string credential2 = null)
+        {
+            LogIn(code, credential1, credential2);
+            var profile = WaitFor<MyProfileViewModel>();
+            Run(() => profile.UpdateProfileCommand.Execute(null));
+            Assert.True(Phone.WaitUntil(() => !(Phone.CurrentPage?.BindingContext is MyProfileViewModel)), "the profile was not confirmed");
+        }
+
+        /// <summary>Answers the next alert or action sheet with this button.</summary>
+        public void Answer(string button) => Driver.Answers.Enqueue(button);
+
         /// <summary>Opens a page from the event's menu and gives its view model.</summary>
         public T Open<T>(string pageName) where T : class
         {
