@@ -8,6 +8,7 @@ using Headless;
 using LorviTix.ViewModel;
 using LorviTixApp.Droid;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.SignalR.Client;
 using Xamarin.Forms;
 using Xunit;
 
@@ -51,6 +52,8 @@ namespace LorviTix.Tests
         }
 
         public string DataFolder { get; }
+
+        public EventServer.FeedState Feed => (EventServer.FeedState)_server.Services.GetService(typeof(EventServer.FeedState));
 
         public EventServer.Store Store => (EventServer.Store)_server.Services.GetService(typeof(EventServer.Store));
 
@@ -99,6 +102,21 @@ namespace LorviTix.Tests
             Assert.True(Phone.WaitUntil(() => !(Phone.CurrentPage?.BindingContext is MyProfileViewModel)), "the profile was not confirmed");
         }
 
+        /// <summary>Logs in as the event's organizer and waits for the home page.</summary>
+        public void LogInAsOrganizer(string code = "DEMO24")
+        {
+            var login = FindEvent(code);
+            Run(() => login.AdminLoginCommand.Execute(null));
+            var admin = WaitFor<EventAdminLoginViewModel>();
+            Run(() =>
+            {
+                admin.Username = "organizer";
+                admin.Password = "org-pass";
+                admin.LoginCommand.Execute(null);
+            });
+            WaitFor<ConferenceFeedViewModel>(30);
+        }
+
         /// <summary>Answers the next alert or action sheet with this button.</summary>
         public void Answer(string button) => Driver.Answers.Enqueue(button);
 
@@ -108,6 +126,17 @@ namespace LorviTix.Tests
             Run(() => EventMenuViewModel.Current.ItemSelectedCommand.Execute(EventViewModel.Current.EventPages.First(p => p.PageName == pageName)));
             return WaitFor<T>();
         }
+
+        /// <summary>Another user's client of the server's hub ("socialHub" or "chatHub"), connected.</summary>
+        public HubConnection ConnectOtherUser(string hub)
+        {
+            var connection = new HubConnectionBuilder().WithUrl(ServerUrl + hub).Build();
+            connection.StartAsync().Wait();
+            _others.Add(connection);
+            return connection;
+        }
+
+        readonly System.Collections.Generic.List<HubConnection> _others = new System.Collections.Generic.List<HubConnection>();
 
         public void Run(Action action) => Phone.Run(action);
 
@@ -124,6 +153,8 @@ namespace LorviTix.Tests
 
         public void Dispose()
         {
+            foreach (var other in _others)
+                other.DisposeAsync().AsTask().Wait();
             Phone.Run(() => EventViewModel.Current.DisconnectFromSignalR());
             Phone.Stop();
             _server.StopAsync().Wait();

@@ -34,7 +34,7 @@ namespace LorviTix.Tests
         {
             using var app = new AppHarness();
             var select = app.WaitFor<EventSelectViewModel>();
-            Assert.True(Phone.WaitUntil(() => !select.IsBusy));
+            Assert.True(Phone.WaitUntil(() => !select.IsBusy && select.Localizer.IsAppLanguagesLoaded));
             app.Run(() => select.EventSelectCommand.Execute(null));
             app.WaitShown("[alert] No Event Code");
         }
@@ -221,7 +221,7 @@ namespace LorviTix.Tests
         {
             using var app = new AppHarness();
             var select = app.WaitFor<EventSelectViewModel>();
-            Assert.True(Phone.WaitUntil(() => !select.IsBusy));
+            Assert.True(Phone.WaitUntil(() => !select.IsBusy && select.Localizer.IsAppLanguagesLoaded));
             app.Run(() => select.AppSettingsCommand.Execute(null));
             var settings = app.WaitFor<AppSettingsViewModel>();
             app.Run(() => settings.IsStagingServer = true);

@@ -309,10 +309,9 @@ namespace LorviTix.ViewModel
         /// </summary>
         public void ShowPhotoBrowser(PhotoDetailViewModel item)
         {
-            // The viewer opens at the photo's SortOrder, not at its position in Photos, so
-            // SortOrder must equal the photo's index in the list the browser shows or the wrong
-            // photo opens.
-            PhotoBrowser.StartIndex = item.GetModel().SortOrder;
+            // The viewer opens at the photo's position in Photos, the order the browser's list
+            // is built in.
+            PhotoBrowser.StartIndex = Photos.IndexOf(item);
             PhotoBrowser.Show();
         }
 
