@@ -53,6 +53,8 @@ namespace LorviTix.Tests
 
         public string DataFolder { get; }
 
+        public EventServer.ChatState Chat => (EventServer.ChatState)_server.Services.GetService(typeof(EventServer.ChatState));
+
         public EventServer.FeedState Feed => (EventServer.FeedState)_server.Services.GetService(typeof(EventServer.FeedState));
 
         public EventServer.Store Store => (EventServer.Store)_server.Services.GetService(typeof(EventServer.Store));
