@@ -44,6 +44,9 @@ namespace Headless
 
         internal static void StartTimer(TimeSpan interval, Func<bool> callback) => _loop.StartTimer(interval, callback);
 
+        /// <summary>Lets this much time pass for the phone's timers at once, as when it lies idle.</summary>
+        public static void Advance(TimeSpan time) => _loop.Advance(time);
+
         /// <summary>Runs the action on the main thread and waits for it.</summary>
         public static void Run(Action action) => Run(() => { action(); return true; });
 
@@ -195,6 +198,16 @@ namespace Headless
             lock (_lock)
             {
                 _timers.Add((DateTime.UtcNow + interval, interval, callback));
+                Monitor.Pulse(_lock);
+            }
+        }
+
+        public void Advance(TimeSpan time)
+        {
+            lock (_lock)
+            {
+                for (var i = 0; i < _timers.Count; i++)
+                    _timers[i] = (_timers[i].Due - time, _timers[i].Interval, _timers[i].Callback);
                 Monitor.Pulse(_lock);
             }
         }
