@@ -2,7 +2,6 @@
 // print what the app asks of the device.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 
 namespace Android.Content

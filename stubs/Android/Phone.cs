@@ -101,6 +101,9 @@ namespace Headless
 
         static List<Page> _visible = new List<Page>();
 
+        /// <summary>The pages on the screen, from the root to the one the user sees.</summary>
+        public static Page[] Pages => Run(() => _visible.ToArray());
+
         /// <summary>The page the user sees: the top page of the navigation stack on screen.</summary>
         public static Page CurrentPage => Run(() => _visible.LastOrDefault(p => !(p is NavigationPage) && !(p is FlyoutPage)));
 
