@@ -21,6 +21,9 @@ namespace LorviTix.Tests
         public void MyProfileIsUpdatedOnTheServerAndShownAgain()
         {
             using var app = new AppHarness();
+            // Phone numbers are not shown in this event; my LinkedIn address still is.
+            lock (app.Store.Lock)
+                ((JsonObject)app.Store.Event(5)["MenuItems"].AsArray().Single(m => (int)m["ID"] == 517)["Details"].AsArray().Single(d => (string)d["Description"] == "MobilePhone"))["IsActive"] = false;
             app.LogInAndConfirm();
             var profile = app.Open<MyProfileViewModel>("My Profile");
             app.Run(() =>
@@ -33,6 +36,13 @@ namespace LorviTix.Tests
             lock (app.Store.Lock)
                 Assert.Equal(("Addie", false), ((string)AdaOnTheServer(app)["PreferredFirstName"], (bool)AdaOnTheServer(app)["ShowInAttendeeList"]));
             Assert.Equal("Ada (Addie) Lovelace", app.Run(() => profile.DisplayName));
+            app.Run(() =>
+            {
+                var linkedIn = ((ContentPage)Phone.CurrentPage).Descendants().OfType<Label>().Single(l => l.Text == "www.linkedin.com/in/ada-lovelace");
+                Assert.True(linkedIn.IsVisible);
+                ((TapGestureRecognizer)linkedIn.GestureRecognizers[0]).Command.Execute(null);
+            });
+            app.WaitShown("[launcher] https://www.linkedin.com/in/ada-lovelace");
         }
 
         [Fact]
