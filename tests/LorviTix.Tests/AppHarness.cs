@@ -140,6 +140,12 @@ namespace LorviTix.Tests
 
         readonly System.Collections.Generic.List<HubConnection> _others = new System.Collections.Generic.List<HubConnection>();
 
+        /// <summary>The element of this name on the page the user sees.</summary>
+        public T Find<T>(string name) where T : Element => Run(() => (T)((ContentPage)Phone.CurrentPage).FindByName(name));
+
+        /// <summary>Taps the view, as its tap gesture recognizer hears it.</summary>
+        public void Tap(Xamarin.Forms.View view) => Run(() => view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view));
+
         public void Run(Action action) => Phone.Run(action);
 
         public T Run<T>(Func<T> function) => Phone.Run(function);

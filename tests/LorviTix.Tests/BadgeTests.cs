@@ -38,7 +38,7 @@ namespace LorviTix.Tests
             using var app = new AppHarness();
             app.LogInAndConfirm();
             var badge = app.Open<ScanViewModel>("My Badge");
-            var view = app.Run(() => (ZXingBarcodeImageView)((ContentPage)Phone.CurrentPage).FindByName("barcode"));
+            var view = app.Find<ZXingBarcodeImageView>("barcode");
             Assert.True(Phone.WaitUntil(() => view.Bitmap != null && Decode(view.Bitmap).StartsWith("ABC12345,")));
             Assert.Equal("ABC12345,Ada Lovelace,Engineer,Analytical Engines,ada@demo.example,+15550111,www.linkedin.com/in/ada-lovelace", Decode(view.Bitmap));
             app.Run(() => badge.NavigateToLinkedIn.Execute(null));
@@ -179,12 +179,7 @@ namespace LorviTix.Tests
                 checkIn.RegistrantSearchCommand.Execute(null);
             });
             var registrants = app.WaitFor<RegistrantsViewModel>();
-            app.Run(() =>
-            {
-                var card = ((StackLayout)((ContentPage)Phone.CurrentPage).FindByName("registrantList")).Children.Single();
-                var tap = card.GestureRecognizers.OfType<TapGestureRecognizer>().Single();
-                tap.Command.Execute(tap.CommandParameter);
-            });
+            app.Tap(app.Run(() => app.Find<StackLayout>("registrantList").Children.Single()));
             var grace = app.WaitFor<RegistrantDetailViewModel>();
             Assert.False(app.Run(() => grace.IsCheckedIn));
             app.Run(() => grace.UpdateRegistrationCommand.Execute(null));

@@ -36,12 +36,9 @@ namespace LorviTix.Tests
             lock (app.Store.Lock)
                 Assert.Equal(("Addie", false), ((string)AdaOnTheServer(app)["PreferredFirstName"], (bool)AdaOnTheServer(app)["ShowInAttendeeList"]));
             Assert.Equal("Ada (Addie) Lovelace", app.Run(() => profile.DisplayName));
-            app.Run(() =>
-            {
-                var linkedIn = ((ContentPage)Phone.CurrentPage).Descendants().OfType<Label>().Single(l => l.Text == "www.linkedin.com/in/ada-lovelace");
-                Assert.True(linkedIn.IsVisible);
-                ((TapGestureRecognizer)linkedIn.GestureRecognizers[0]).Command.Execute(null);
-            });
+            var linkedIn = app.Run(() => ((ContentPage)Phone.CurrentPage).Descendants().OfType<Label>().Single(l => l.Text == "www.linkedin.com/in/ada-lovelace"));
+            Assert.True(app.Run(() => linkedIn.IsVisible));
+            app.Tap(linkedIn);
             app.WaitShown("[launcher] https://www.linkedin.com/in/ada-lovelace");
         }
 
@@ -139,17 +136,13 @@ namespace LorviTix.Tests
             using var app = new AppHarness();
             app.LogInAndConfirm();
             app.Open<FaqViewModel>("FAQ");
-            var list = app.Run(() => (StackLayout)((ContentPage)Phone.CurrentPage).FindByName("faqList"));
+            var list = app.Find<StackLayout>("faqList");
             Assert.True(Phone.WaitUntil(() => list.Children.Count == 2));
             var card = app.Run(() => (LorviTix.UI.FaqCard)list.Children[0]);
             Assert.Equal("Where do I pick up my badge?", app.Run(() => ((FaqItemViewModel)card.BindingContext).Question));
             var answer = app.Run(() => (VisualElement)card.FindByName("answerCard"));
             Assert.False(app.Run(() => answer.IsVisible));
-            app.Run(() =>
-            {
-                var question = (Xamarin.Forms.View)card.FindByName("questionCardClosed");
-                ((TapGestureRecognizer)question.GestureRecognizers[0]).SendTapped(question);
-            });
+            app.Tap(app.Run(() => (Xamarin.Forms.View)card.FindByName("questionCardClosed")));
             Assert.True(app.Run(() => answer.IsVisible));
         }
 
@@ -198,11 +191,7 @@ namespace LorviTix.Tests
             app.LogInAndConfirm();
             var about = app.Open<AboutAppViewModel>("About");
             Assert.Contains("3.32", app.Run(() => about.LorviTixVersion));
-            app.Run(() =>
-            {
-                var card = ((ContentPage)Phone.CurrentPage).Descendants().OfType<LorviTix.UI.IconCard>().First(c => c.GestureRecognizers.Any());
-                ((TapGestureRecognizer)card.GestureRecognizers[0]).SendTapped(card);
-            });
+            app.Tap(app.Run(() => ((ContentPage)Phone.CurrentPage).Descendants().OfType<LorviTix.UI.IconCard>().First(c => c.GestureRecognizers.Any())));
             app.WaitShown("[launcher] http");
         }
     }

@@ -181,12 +181,7 @@ namespace LorviTix.Tests
         }
 
         /// <summary>Taps a photo's tile in the gallery's grid, as PhotosView builds it.</summary>
-        static void TapTile(AppHarness app, int index) => app.Run(() =>
-        {
-            var tile = ((Grid)((ContentPage)Phone.CurrentPage).FindByName("photoGrid")).Children[index];
-            var tap = tile.GestureRecognizers.OfType<TapGestureRecognizer>().Single();
-            tap.Command.Execute(tap.CommandParameter);
-        });
+        static void TapTile(AppHarness app, int index) => app.Tap(app.Run(() => app.Find<Grid>("photoGrid").Children[index]));
 
         [Fact]
         public void TheViewerOpensAtTheTappedPhoto()

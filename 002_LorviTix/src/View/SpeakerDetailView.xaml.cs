@@ -191,9 +191,9 @@ namespace LorviTix.View
         /// All action cards share button colors and show a navigation indicator; visiblePath hides
         /// the card, navigatingPath drives its busy state, and the tap runs the bound command.
         /// </summary>
-        private static IconCard CreateActionCard(string textPath, string iconPath, string visiblePath, string navigatingPath, string commandPath)
+        private static T CreateActionCard<T>(string textPath, string iconPath, string visiblePath, string navigatingPath, string commandPath) where T : IconCard, new()
         {
-            var card = new IconCard();
+            var card = new T();
             card.SetBinding(IconCard.TextProperty, textPath);
             card.SetBinding(IconCard.TextColorProperty, "Color.ButtonText");
             card.SetBinding(IconCard.CardColorProperty, "Color.ButtonBack");
@@ -209,27 +209,18 @@ namespace LorviTix.View
             return card;
         }
 
+        private static IconCard CreateActionCard(string textPath, string iconPath, string visiblePath, string navigatingPath, string commandPath) =>
+            CreateActionCard<IconCard>(textPath, iconPath, visiblePath, navigatingPath, commandPath);
+
         /// <summary>
         /// Same as an action card but with a fixed brand icon color on a white icon background
         /// instead of a bound icon color.
         /// </summary>
         private static IconColorCard CreateSocialCard(string textPath, string iconPath, string visiblePath, string navigatingPath, string commandPath, Color iconColor)
         {
-            var card = new IconColorCard();
-            card.SetBinding(IconColorCard.TextProperty, textPath);
-            card.SetBinding(IconColorCard.TextColorProperty, "Color.ButtonText");
-            card.SetBinding(IconColorCard.CardColorProperty, "Color.ButtonBack");
-            card.SetBinding(IconColorCard.FontSizeProperty, "Font.SizeMedium");
-            card.SetBinding(VisualElement.IsVisibleProperty, visiblePath);
-            card.SetBinding(IconColorCard.IconProperty, iconPath);
+            var card = CreateActionCard<IconColorCard>(textPath, iconPath, visiblePath, navigatingPath, commandPath);
             card.SetValue(IconColorCard.IconColorProperty, iconColor);
             card.SetValue(IconColorCard.IconBackgroundColorProperty, Color.White);
-            card.SetValue(IconColorCard.IndicateNavigationProperty, true);
-            card.SetBinding(IconColorCard.IsNavigatingProperty, navigatingPath);
-
-            var tap = new TapGestureRecognizer();
-            tap.SetBinding(TapGestureRecognizer.CommandProperty, commandPath);
-            card.GestureRecognizers.Add(tap);
             return card;
         }
 
