@@ -92,15 +92,18 @@ namespace EventServer
 
             api.MapGet("/AppMenuItem", (int eventId) => Read(store, eventId, ev => Store.PublicList(Store.Records(ev, "MenuItems"))));
 
-            // The details, images and registration categories of a menu item, which it keeps with it.
-            void MenuItemList(string path, string name) =>
-                api.MapGet(path, (int menuItemId) => Locked(store, () =>
+            // The details, images and registration categories of a menu item, which it keeps with it;
+            // the item's ID comes under the query name the app sends for each.
+            void MenuItemList(string path, string name, string idName = "menuItemId") =>
+                api.MapGet(path, (HttpRequest request) => Locked(store, () =>
                 {
+                    if (!int.TryParse(request.Query[idName], out var menuItemId))
+                        return Results.BadRequest();
                     var item = store.Events.SelectMany(e => Store.Records(e, "MenuItems")).FirstOrDefault(m => (int)m["ID"] == menuItemId);
                     return item == null ? Results.NotFound() : Answer.Json(item[name]?.DeepClone() ?? new JsonArray());
                 }));
             MenuItemList("/AppMenuItemDetail", "Details");
-            MenuItemList("/AppImageMenu", "Images");
+            MenuItemList("/AppImageMenu", "Images", "appMenuItemID");
             MenuItemList("/AppRegCategory", "Categories");
 
             api.MapGet("/AppImageReg", (string confirmationNumber) => Locked(store, () =>

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Threading;
 using Headless;
 using LorviTix.ViewModel;
 using Xamarin.Forms;
@@ -185,11 +186,21 @@ namespace LorviTix.Tests
         }
 
         [Fact]
-        public void TheAboutPageShowsTheVersionAndOpensTheMakersSite()
+        public void TheAboutPageShowsTheSplashImageAndTheVersionAndOpensTheMakersSite()
         {
             using var app = new AppHarness();
             app.LogInAndConfirm();
             var about = app.Open<AboutAppViewModel>("About");
+            string splash;
+            lock (app.Store.Lock)
+                splash = (string)EventServer.Store.Records(app.Store.Event(5), "MenuItems").Single(m => (string)m["ClassName"] == "SplashScreen")["Images"][0]["Base64String"];
+            var shown = app.Run(() => ((ContentPage)Phone.CurrentPage).Descendants().OfType<Image>().Select(i => i.Source).OfType<StreamImageSource>().ToList()).Select(source =>
+            {
+                using var bytes = new MemoryStream();
+                source.Stream(CancellationToken.None).Result.CopyTo(bytes);
+                return Convert.ToBase64String(bytes.ToArray());
+            });
+            Assert.Contains(splash, shown);
             Assert.Contains("3.32", app.Run(() => about.LorviTixVersion));
             app.Tap(app.Run(() => ((ContentPage)Phone.CurrentPage).Descendants().OfType<LorviTix.UI.IconCard>().First(c => c.GestureRecognizers.Any())));
             app.WaitShown("[launcher] http");

@@ -4,6 +4,7 @@ using System.Linq;
 using Headless;
 using LorviTix.Model;
 using LorviTix.ViewModel;
+using Xamarin.Forms;
 using Xunit;
 
 namespace LorviTix.Tests
@@ -222,6 +223,13 @@ namespace LorviTix.Tests
             using var app = new AppHarness();
             var select = app.WaitFor<EventSelectViewModel>();
             Assert.True(Phone.WaitUntil(() => !select.IsBusy && select.Localizer.IsAppLanguagesLoaded));
+            // Production is the server the app is set to: opening the settings page keeps it.
+            app.Run(() => select.AppSettingsCommand.Execute(null));
+            app.WaitFor<AppSettingsViewModel>();
+            app.Run(() => Application.Current.MainPage.SendBackButtonPressed());
+            app.FindEvent("DEMO24");
+            app.Run(() => Application.Current.MainPage.SendBackButtonPressed());
+            app.WaitFor<EventSelectViewModel>();
             app.Run(() => select.AppSettingsCommand.Execute(null));
             var settings = app.WaitFor<AppSettingsViewModel>();
             app.Run(() => settings.IsStagingServer = true);
@@ -230,6 +238,9 @@ namespace LorviTix.Tests
             Assert.True(app.Run(() => settings.IsStagingServer));
             Phone.WaitIdle();
             Assert.Contains("api.events-qa.example", File.ReadAllText(Path.Combine(app.DataFolder, "properties.json")));
+            app.Run(() => settings.IsProductionServer = true);
+            app.Run(() => Application.Current.MainPage.SendBackButtonPressed());
+            app.FindEvent("DEMO24");
         }
 
         [Fact]

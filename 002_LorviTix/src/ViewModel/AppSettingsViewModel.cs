@@ -37,7 +37,7 @@ namespace LorviTix.ViewModel
 
             // The stored URL is matched exactly; any other value, including null, falls back to
             // production and overwrites the model.
-            if (Model.ServerUrl == "https://api.events.example/general/")
+            if (Model.ServerUrl == App.AppConfig.DefaultServerUrl)
             {
                 _server = Server.Production;
             }
@@ -52,7 +52,7 @@ namespace LorviTix.ViewModel
             else // Invalid Server, defaulft to production.
             {
                 _server = Server.Production;
-                Model.ServerUrl = "https://api.events.example/general/";
+                Model.ServerUrl = App.AppConfig.DefaultServerUrl;
             }
 
             // Sets a fixed colour, font and icon set on the current event so the settings page has
@@ -124,7 +124,7 @@ namespace LorviTix.ViewModel
                 // The other two options are raised so their radio-style bindings turn off.
                 RaisePropertyChanged(nameof(IsStagingServer));
                 RaisePropertyChanged(nameof(IsDevServer)); 
-                Model.ServerUrl = "https://api.events.example/general/";
+                Model.ServerUrl = App.AppConfig.DefaultServerUrl;
                 // Persisted immediately so the new server is used on the next start.
                 _localStorage.SaveObject<EventSelectModel>("AppSettings", Model);
 
