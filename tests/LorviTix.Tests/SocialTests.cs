@@ -49,14 +49,15 @@ namespace LorviTix.Tests
             app.Answer("Photo Choose Existing");
             app.Run(() => feed.AddPhotoCommand.Execute(null));
             Assert.True(Phone.WaitUntil(() => feed.IsPhotoPost));
-            app.Run(() =>
-            {
-                feed.NewPostMessage = "Hello from the hall";
-                feed.SubmitPostCommand.Execute(null);
-            });
+            var send = app.Run(() => ((ContentPage)Phone.CurrentPage).Descendants().OfType<Frame>().Single(f => f.GestureRecognizers.OfType<TapGestureRecognizer>().Any(t => t.Command == feed.SubmitPostCommand)));
+            app.Run(() => feed.NewPostMessage = "Hello from the hall");
+            Assert.True(app.Run(() => send.IsVisible));
+            app.Run(() => feed.SubmitPostCommand.Execute(null));
             Assert.True(Phone.WaitUntil(() => feed.Posts.Count == 1));
             var post = app.Run(() => feed.Posts[0]);
             Assert.True(app.Run(() => post.IsPhotoPost && post.Message == "Hello from the hall" && !feed.IsPhotoPost && !feed.HasPostText));
+            // The send button goes with the text it sent.
+            Assert.False(app.Run(() => send.IsVisible));
             var history = app.Run(() => Application.Current.Properties[((LorviTix.Model.EventModel)EventViewModel.Current.GetModel()).SocialFeed.HistoryFileName] as string);
             Assert.Contains("Hello from the hall", history);
         }

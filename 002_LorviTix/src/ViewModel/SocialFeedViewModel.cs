@@ -162,6 +162,7 @@ namespace LorviTix.ViewModel {
 				NewPostPhoto = null;
 				RaisePropertyChanged(nameof(NewPost));
 				RaisePropertyChanged(nameof(NewPostMessage));
+				RaisePropertyChanged(nameof(HasPostText));
 				RaisePropertyChanged(nameof(IsPhotoPost));
 			} catch (Exception e) {
 				App.ReportError(e, false, nameof(SocialFeedViewModel)+"."+nameof(SubmitPostAsync)+"()", "(UNEXPECTED EXCEPTION)");
