@@ -62,8 +62,8 @@ namespace LorviTix
                 return false;
             }
 
-            // Runs before the lookup, so that when several app calendars exist they are all
-            // deleted and the lookup then creates one fresh calendar.
+            // Runs before the lookup, so that when several editable app calendars exist they are
+            // all deleted and the lookup then creates one fresh calendar.
             await RemoveDuplicateLegacyAppCalendars();
 
             //If permissions are granted, add or update the event in to the calendar
@@ -152,8 +152,9 @@ namespace LorviTix
         }
 
         /// <summary>
-        /// Deletes every calendar with the app's name, but only when there are two or more. A
-        /// single copy is kept. Any error is swallowed so the event add continues.
+        /// Deletes every editable calendar with the app's name, but only when there are two or more.
+        /// A single copy is kept, and read-only ones are left alone. Any error is swallowed so the
+        /// event add continues.
         /// </summary>
         private static async System.Threading.Tasks.Task RemoveDuplicateLegacyAppCalendars()
         {
@@ -162,7 +163,7 @@ namespace LorviTix
                 IList<Calendar> calendarList = await CrossCalendars.Current.GetCalendarsAsync();
                 if (calendarList != null)
                 {
-                    int countOfAppCalendars = calendarList.Where(p => p.Name == App.AppConfig.AppName).Count();
+                    int countOfAppCalendars = calendarList.Where(p => p.CanEditEvents && p.Name == App.AppConfig.AppName).Count();
 
                     //If there is just the one (hopefully fully formed current) calendar, then stop
                     if (countOfAppCalendars <= 1)
@@ -172,7 +173,7 @@ namespace LorviTix
 
                     foreach (Calendar tempCalendar in calendarList)
                     {
-                        if (tempCalendar.Name == App.AppConfig.AppName)
+                        if (tempCalendar.CanEditEvents && tempCalendar.Name == App.AppConfig.AppName)
                         {
                             await CrossCalendars.Current.DeleteCalendarAsync(tempCalendar);
                         }

@@ -97,7 +97,7 @@ namespace LorviTix
         
         public override string PageName => Localizer.GetLocalizedString(Model?.PageName);
 
-        public override bool IsPageHidden => Model.IsPageHidden;
+        public override bool IsPageHidden => Model?.IsPageHidden ?? false;
 
         public T GetModel()
         {
@@ -130,6 +130,8 @@ namespace LorviTix
             }
             catch (Exception ex)
             {
+                // A push that failed leaves this page shown, so its item is no longer navigating.
+                _lastNavigationItem?.NavigationComplete();
                 App.ReportError(ex, false, $"{nameof(PageViewModelBase)}.{nameof(PushPage)}()", item.ToString());
             }
         }

@@ -228,10 +228,14 @@ namespace LorviTix
 							FilteredList.Clear();
 
 						var items = list.Where(p => p.IsSearchMatch(SearchFilter)).OrderBy(p => p.SortKey).ToList();
-						// With no matches, returns here, leaving FilteredList cleared (initial
-						// call) or unchanged.
+						// With no matches, leaves FilteredList cleared (initial call) or unchanged,
+						// with nothing more to load, and reports the change.
 						if (items.Count == 0)
+						{
+							ExceedsMaxSearchResults = false;
+							NotifyDataUpdated();
 							return;
+						}
 
 						// Example: page size 20, 20 items shown, 45 matches. maxIndex is 40, which
 						// is less than 45, so more remain. The next call gets maxIndex 60, which

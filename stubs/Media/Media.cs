@@ -57,7 +57,7 @@ namespace Plugin.Media.Abstractions
         public bool SaveMetaData { get; set; } = true;
     }
 
-    public class MediaFile
+    public class MediaFile : System.IDisposable
     {
         readonly byte[] _image;
 
@@ -70,6 +70,11 @@ namespace Plugin.Media.Abstractions
         public string Path { get; }
 
         public Stream GetStreamWithImageRotatedForExternalStorage() => new MemoryStream(_image, false);
+
+        /// <summary>The image was read into memory when the file was picked: no handle is left open.</summary>
+        public void Dispose()
+        {
+        }
     }
 
     public interface IMedia

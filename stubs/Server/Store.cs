@@ -74,12 +74,12 @@ namespace EventServer
         public static void Touch(JsonObject record) => record["Modified"] = DateTime.UtcNow;
 
         /// <summary>
-        /// Records changed after the time the app sends as "MM/dd/yyyy HH:mm:ss" (with the separators
-        /// of the phone's culture), in UTC; none sent, or the year 1, means all.
+        /// Records changed after the time the app sends as "MM/dd/yyyy HH:mm:ss", in UTC; none sent,
+        /// one in another form, or the year 1, means all.
         /// </summary>
         public static IEnumerable<JsonObject> ChangedSince(IEnumerable<JsonObject> records, string modifiedDate)
         {
-            var match = Regex.Match(modifiedDate ?? "", @"(\d{2})\D(\d{2})\D(\d{4})\D+(\d{2})\D(\d{2})\D(\d{2})");
+            var match = Regex.Match(modifiedDate ?? "", @"^(\d{2})/(\d{2})/(\d{4}) (\d{2}):(\d{2}):(\d{2})$");
             if (!match.Success)
                 return records;
             int Part(int i) => int.Parse(match.Groups[i].Value, CultureInfo.InvariantCulture);

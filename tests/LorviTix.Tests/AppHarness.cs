@@ -59,6 +59,9 @@ namespace LorviTix.Tests
 
         public EventServer.Store Store => (EventServer.Store)_server.Services.GetService(typeof(EventServer.Store));
 
+        /// <summary>What the server sends to the social feed's clients.</summary>
+        public Microsoft.AspNetCore.SignalR.IHubContext<EventServer.SocialHub> SocialHub => (Microsoft.AspNetCore.SignalR.IHubContext<EventServer.SocialHub>)_server.Services.GetService(typeof(Microsoft.AspNetCore.SignalR.IHubContext<EventServer.SocialHub>));
+
         /// <summary>Waits until the page the user sees has a view model of this type, and gives it.</summary>
         public T WaitFor<T>(double seconds = 20) where T : class
         {

@@ -49,6 +49,8 @@ namespace LorviTix.Tests
         public void AScannedBadgeIsSavedToContactsAndAnythingElseIsRefused()
         {
             using var app = new AppHarness();
+            lock (app.Store.Lock)
+                EventServer.Store.Profile(app.Store.Event(5), "ABC12345")["CompanyName"] = "Analytical Engines, Ltd";
             app.LogInAndConfirm();
             var badge = app.Open<ScanViewModel>("My Badge");
             Assert.True(Phone.WaitUntil(() => badge.IsPersonToPersonScanningEnabled && badge.BarcodeData != null));
@@ -67,6 +69,13 @@ namespace LorviTix.Tests
                 badge.FinishScanCommand.Execute(null);
             });
             app.WaitShown("[activity] android.intent.action.INSERT vnd.android.cursor.dir/raw_contact company=Navy, email=grace@demo.example, job_title=Rear Admiral, name=Grace Hopper, notes=Met at the keynote, phone=+15550112");
+
+            // A badge whose company holds a comma keeps each field in its place.
+            Driver.Scans.Enqueue(app.Run(() => badge.BarcodeData));
+            app.Run(() => badge.ScanBarcodeCommand.Execute(null));
+            Assert.True(Phone.WaitUntil(() => badge.ShowScanNotesDialog));
+            app.Run(() => badge.FinishScanCommand.Execute(null));
+            app.WaitShown("raw_contact company=Analytical Engines, Ltd, email=ada@demo.example, job_title=Engineer, name=Ada Lovelace, notes=Demo Conference 2026");
         }
 
         [Fact]
@@ -163,6 +172,27 @@ namespace LorviTix.Tests
             Assert.True(Phone.WaitUntil(() => checkIn.IsCheckInSuccess && !checkIn.IsShowManualCheckIn));
             lock (app.Store.Lock)
                 Assert.True((bool)app.Store.ProfileAnyEvent("DEF67890", out _)["CheckedIn"]);
+        }
+
+        [Fact]
+        public void ACheckInTheServerCannotBeReachedForShowsAsFailed()
+        {
+            using var app = new AppHarness();
+            var checkIn = OpenCheckIn(app);
+            app.Run(() => ((LorviTix.Model.EventModel)EventViewModel.Current.GetModel()).ApiSettings.ServerUrl = "http://127.0.0.1:1/general/");
+            Driver.Scans.Enqueue(GraceBadge);
+            app.Run(() => checkIn.ScanBarcodesCommand.Execute(null));
+            Assert.True(Phone.WaitUntil(() => checkIn.IsCheckInFailure && !checkIn.IsScanning));
+            Assert.Equal("Network no connection.", app.Run(() => checkIn.CheckInResultMessage));
+            app.Run(() => checkIn.ConfirmFailureCommand.Execute(null));
+
+            app.Run(() =>
+            {
+                checkIn.ShowManualCheckInCommand.Execute(null);
+                checkIn.ConfirmationNumber = "DEF67890";
+                checkIn.ManualCheckInCommand.Execute(null);
+            });
+            Assert.True(Phone.WaitUntil(() => checkIn.IsCheckInFailure && !checkIn.IsShowManualCheckIn));
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -78,7 +79,17 @@ namespace LorviTix.Tests
                 EventServer.Store.Touch(grace);
                 EventServer.Store.Profile(ev, "EXH00001")["Title"] = "Head of Sales";
             }
-            Assert.True(Updater.UpdateModelData(model.Attendees, false).Result);
+            // A phone whose culture writes dates with dots sends the time in the same form.
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.True(Updater.UpdateModelData(model.Attendees, false).Result);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
             Assert.Equal("Admiral", model.Attendees.Items.Single(p => p.ConfirmationNumber == "DEF67890").Title);
             Assert.Equal("Sales", model.Attendees.Items.Single(p => p.ConfirmationNumber == "EXH00001").Title);
             Assert.Equal(5, model.Attendees.Items.Count);

@@ -258,6 +258,8 @@ namespace LorviTix.Tests
                 // The hub addresses are blank on purpose, so the check finds them missing.
                 app.WaitShown("[alert] App Language Error(s)");
                 Assert.Contains("ConfigChatServerUrl", app.Shown.Single(l => l.StartsWith("[alert] App Language Error(s)")));
+                // The check is over once it has been shown.
+                Assert.True(Phone.WaitUntil(() => !settings.IsBusy && !Localizer.Instance.PerformingValidation));
                 app.Run(() => settings.ClearLanguagesCommand.Execute(null));
                 app.WaitShown("[alert] Language Cache Cleared");
                 Phone.WaitIdle();

@@ -2,6 +2,8 @@ using System.Linq;
 using Headless;
 using LorviTix.Api;
 using LorviTix.ViewModel;
+using Plugin.Calendars;
+using Plugin.Calendars.Abstractions;
 using Xunit;
 
 namespace LorviTix.Tests
@@ -128,11 +130,23 @@ namespace LorviTix.Tests
         public void AnItemGoesIntoThePhoneCalendarUnlessThePermissionIsRefused()
         {
             using var app = new AppHarness();
+            // Another account shares a calendar of the app's name that the app cannot edit.
+            foreach (var calendar in CrossCalendars.Current.GetCalendarsAsync().Result)
+                CrossCalendars.Current.DeleteCalendarAsync(calendar).Wait();
+            var shared = new Calendar { Name = "LorviTix" };
+            CrossCalendars.Current.AddOrUpdateCalendarAsync(shared).Wait();
+            shared.CanEditEvents = false;
             app.LogInAndConfirm();
             var keynote = OpenAgendaItem(app, "Opening Keynote");
             app.Run(() => keynote.AddToCalendarCommand.Execute(null));
             app.WaitShown("[calendar] LorviTix: Opening Keynote");
             app.WaitShown("[alert] Calendar Add Item Success");
+            // A second add keeps the first in the app's own calendar.
+            app.Run(() => keynote.AddToCalendarCommand.Execute(null));
+            Assert.True(Phone.WaitUntil(() => app.Shown.Count(l => l.StartsWith("[alert] Calendar Add Item Success")) == 2));
+            var calendars = CrossCalendars.Current.GetCalendarsAsync().Result;
+            Assert.Equal(2, calendars.Count);
+            Assert.Equal(2, calendars.Single(c => c.CanEditEvents).Events.Count);
             lock (Driver.DeniedPermissions)
                 Driver.DeniedPermissions.Add("CalendarWrite");
             app.Run(() => keynote.AddToCalendarCommand.Execute(null));

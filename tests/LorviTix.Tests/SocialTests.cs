@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Headless;
 using LorviTix.ViewModel;
+using Microsoft.AspNetCore.SignalR;
 using Microsoft.AspNetCore.SignalR.Client;
 using Stormlion.PhotoBrowser;
 using Xamarin.Forms;
@@ -24,6 +25,14 @@ namespace LorviTix.Tests
             File.WriteAllBytes(path, new byte[bytes]);
             return path;
         }
+
+        /// <summary>A label bound to a property of the post, as the feed's post template binds it.</summary>
+        static Label Bound(AppHarness app, SocialPostViewModel post, string property) => app.Run(() =>
+        {
+            var label = new Label { BindingContext = post };
+            label.SetBinding(Label.TextProperty, property);
+            return label;
+        });
 
         static SocialFeedViewModel PublishPost(AppHarness app, string message)
         {
@@ -60,6 +69,15 @@ namespace LorviTix.Tests
             Assert.False(app.Run(() => send.IsVisible));
             var history = app.Run(() => Application.Current.Properties[((LorviTix.Model.EventModel)EventViewModel.Current.GetModel()).SocialFeed.HistoryFileName] as string);
             Assert.Contains("Hello from the hall", history);
+
+            // A later update of the post that comes without its photo keeps the photo it has.
+            var update = app.Feed.Of(DemoEventId)[0];
+            update.UpdateId++;
+            update.Photo = null;
+            app.SocialHub.Clients.All.SendAsync("UpdatePost", DemoEventId, System.Text.Json.JsonSerializer.Serialize(update)).Wait();
+            Assert.True(Phone.WaitUntil(() => post.UpdateId == update.UpdateId));
+            using var photo = app.Run(() => ((StreamImageSource)post.Photo).Stream(System.Threading.CancellationToken.None)).Result;
+            Assert.Equal(1000, photo.Length);
         }
 
         [Fact]
@@ -144,12 +162,19 @@ namespace LorviTix.Tests
             using var app = new AppHarness();
             app.LogInAndConfirm();
             var feed = PublishPost(app, "Who is up for lunch?");
+            // The feed is back when the app connects again straight after disconnecting.
+            app.Run(() =>
+            {
+                EventViewModel.Current.DisconnectFromSignalR();
+                EventViewModel.Current.ConnectToSignalR();
+            });
             var other = app.ConnectOtherUser("socialHub");
             other.InvokeAsync("NewPost", DemoEventId, "{\"id\":\"other-1\",\"userId\":\"DEF67890\",\"userName\":\"Grace Hopper\",\"timeStamp\":\"" + DateTime.UtcNow.ToString("o") + "\",\"message\":\"Me!\"}").Wait();
             Assert.True(Phone.WaitUntil(() => feed.Posts.Count == 2 && feed.Posts[0].Message == "Me!"));
             var mine = app.Run(() => feed.Posts[1]);
+            var likes = Bound(app, mine, nameof(mine.LikeCount));
             other.InvokeAsync("LikePost", DemoEventId, mine.Id, "DEF67890").Wait();
-            Assert.True(Phone.WaitUntil(() => mine.LikeCount == "1" && !mine.LikedPost));
+            Assert.True(Phone.WaitUntil(() => likes.Text == "1" && !mine.LikedPost));
             app.WaitShown("[notification] Social Feed: Social feed post liked");
         }
 
@@ -166,7 +191,10 @@ namespace LorviTix.Tests
             Assert.True(Phone.WaitUntil(() => feed.Posts.Count == 1));
             var post = app.Run(() => feed.Posts[0]);
             Assert.False(app.Run(() => feed.CanPost));
-            Assert.Equal("1", app.Run(() => post.FlagCount));
+            var flags = Bound(app, post, nameof(post.FlagCount));
+            Assert.Equal("1", app.Run(() => flags.Text));
+            other.InvokeAsync("FlagPost", DemoEventId, postId, "SPK00001").Wait();
+            Assert.True(Phone.WaitUntil(() => flags.Text == "2"));
             app.Run(() => post.LikeTappedCommand.Execute(null));
             app.Answer("Confirm");
             app.Run(() => post.DeleteTappedCommand.Execute(null));

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Net;
 using System.Net.Http.Headers;
 using System.Text;
@@ -79,9 +80,8 @@ namespace LorviTix.Api
             if (lastUpdateTime != null)
             {
                 // The timestamp goes out as date, an encoded space, then time, for example
-                // 2024-03-07 14:05:09 gives "03/07/2024%2014:05:09". In a .NET format string "/"
-                // is the current culture's date separator, so the text depends on device culture.
-                var dtENComparable = lastUpdateTime.Value.ToString("MM/dd/yyyy") + "%20" + lastUpdateTime.Value.ToString("HH:mm:ss");
+                // 2024-03-07 14:05:09 gives "03/07/2024%2014:05:09", whatever the device culture.
+                var dtENComparable = lastUpdateTime.Value.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) + "%20" + lastUpdateTime.Value.ToString("HH:mm:ss", CultureInfo.InvariantCulture);
 
                 // The parameter is appended with '&' when the call already has a query string, and
                 // with '?' otherwise.

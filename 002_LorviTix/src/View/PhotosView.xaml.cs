@@ -96,7 +96,7 @@ namespace LorviTix.View
 			}
 			photoGrid.RowDefinitions.Clear ();
 			// Square cells, a third of the screen width high; 7 photos give rows 0 to 2.
-			for (var i = 0; i <= count / NUMBER_OF_COLUMNS; i++) {
+			for (var i = 0; i < (count + NUMBER_OF_COLUMNS - 1) / NUMBER_OF_COLUMNS; i++) {
 				photoGrid.RowDefinitions.Add (new RowDefinition () { Height = new GridLength (App.ScreenWidth / NUMBER_OF_COLUMNS) });
 			}
 			viewModel.PhotoBrowser = _photoBrowser;

@@ -116,7 +116,7 @@ namespace LorviTix.ViewModel
             {
                 // Setting false on the current server does nothing, and setting true on it again
                 // does nothing; only a change to true on another server switches.
-                if (IsProductionServer == value) {
+                if (!value || IsProductionServer) {
                     return;
                 }
 
@@ -143,7 +143,7 @@ namespace LorviTix.ViewModel
             }
             set
             {
-                if (IsStagingServer == value) {
+                if (!value || IsStagingServer) {
                     return;
                 }
 
@@ -168,7 +168,7 @@ namespace LorviTix.ViewModel
             }
             set
             {
-                if (IsDevServer == value) {
+                if (!value || IsDevServer) {
                     return;
                 }
 
@@ -276,7 +276,7 @@ namespace LorviTix.ViewModel
             finally
             {
                 IsBusy = false;
-                LorviTix.Localizer.Instance.PerformingValidation = true;
+                LorviTix.Localizer.Instance.PerformingValidation = false;
             }
         }
 

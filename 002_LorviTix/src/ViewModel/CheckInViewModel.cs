@@ -508,8 +508,11 @@ namespace LorviTix.ViewModel
                     await DialogService.DisplayAlert(Localizer.PopupRegistrantNotFoundTitle, Localizer.PopupRegistrantNotFoundMessage, Localizer.ButtonLabelOk);
                 }
             }
-            catch
-            { }
+            catch (Exception ex)
+            {
+                App.ReportError(ex, true, "CheckInViewModel.ExecuteRegistrantSearchAsync()");
+                await DialogService.DisplayAlert(Localizer.PopupNetworkNoConnectionTitle, Localizer.PopupNetworkNoConnectionMessage, Localizer.ButtonLabelOk);
+            }
             finally
             {
                 IsBusy = false;
@@ -547,8 +550,7 @@ namespace LorviTix.ViewModel
         {
             AppBadgeScanResult scanResult = null;
 
-            // No catch here: an API exception propagates to the caller after IsBusy is cleared, so
-            // the success/failure notification is skipped in that case.
+            // A timeout or lost connection is reported and shown as a failed check-in.
             try
             {
                 BusyMessage = Localizer.ScreenUpdateCheckingIn + "...";
@@ -559,6 +561,12 @@ namespace LorviTix.ViewModel
                 // name, so the failure view always has text to show.
                 CheckInResultMessage = scanResult != null ? scanResult.Message : Localizer.ScreenMessageInvalidConfirmationNumber;
                 RegistrantName = scanResult != null ? scanResult.Name : Localizer.ScreenMessageUnknownName;
+            }
+            catch (Exception ex)
+            {
+                App.ReportError(ex, true, "CheckInViewModel.CheckInAsync()", ConfirmationNumber);
+                CheckInResultMessage = ex is OperationCanceledException ? Localizer.PopupNetworkTimeoutMessage : Localizer.PopupNetworkNoConnectionMessage;
+                RegistrantName = Localizer.ScreenMessageUnknownName;
             }
             finally
             {

@@ -671,8 +671,8 @@ namespace LorviTix.ViewModel
 
         /// <summary>
         /// Handlers are removed before the disconnect starts, so messages that arrive while
-        /// disconnecting are not stored or shown. The hubs stay initialized, so ConnectToSignalR
-        /// will not Init or register them again.
+        /// disconnecting are not stored or shown. Each hub drops its connection at once, so a later
+        /// ConnectToSignalR will Init and register it again.
         /// </summary>
         public void DisconnectFromSignalR()
         {
@@ -681,13 +681,13 @@ namespace LorviTix.ViewModel
                 if (_socialHub != null && _socialHub.IsInitialized)
                 {
                     UnregisterFromSocialFeedNotifications();
-                    Task.Run(async () => await _socialHub.DisconnectAsync());
+                    _ = _socialHub.DisconnectAsync();
                 }
 
                 if (_chatHub != null && _chatHub.IsInitialized)
                 {
                     UnregisterFromChatNotifications();
-                    Task.Run(async () => await _chatHub.DisconnectAsync());
+                    _ = _chatHub.DisconnectAsync();
                 }
             }
             catch (Exception e)

@@ -435,13 +435,13 @@ namespace LorviTix.ViewModel
                     SaveMetaData = false,
                 };
 
-                var file = await CrossMedia.Current.PickPhotoAsync(options);
+                using var file = await CrossMedia.Current.PickPhotoAsync(options);
                 if (file == null)
                     return;
 
                 // The stream is rewound before copying so the whole image is read. The bytes are
                 // kept in _imageData for the later Base64 upload.
-                var stream = file.GetStreamWithImageRotatedForExternalStorage();
+                using var stream = file.GetStreamWithImageRotatedForExternalStorage();
                 stream.Seek(0, SeekOrigin.Begin);
 
                 _imageData = null;
@@ -492,11 +492,11 @@ namespace LorviTix.ViewModel
                     SaveMetaData = false,
                 };
 
-                var file = await CrossMedia.Current.TakePhotoAsync(options);
+                using var file = await CrossMedia.Current.TakePhotoAsync(options);
                 if (file == null)
                     return;
 
-                var stream = file.GetStreamWithImageRotatedForExternalStorage();
+                using var stream = file.GetStreamWithImageRotatedForExternalStorage();
                 stream.Seek(0, SeekOrigin.Begin);
 
                 _imageData = null;

@@ -70,11 +70,13 @@ namespace LorviTix.ViewModel
 
         /// <summary>
         /// Flips the local like state first, then sends the new state to the server with Like 1 for
-        /// liked and 0 for unliked. If the call fails, the local state stays flipped. The event and
-        /// confirmation number come from this view model's own model, not from the item passed in.
+        /// liked and 0 for unliked. If the call fails, the local state is flipped back. The event
+        /// and confirmation number come from this view model's own model, not from the item passed
+        /// in.
         /// </summary>
         public async Task RefreshThumbsUpIconsAsync(PhotoDetailViewModel item)
         {
+            var recorded = false;
             try
             {
                 if (item is null)
@@ -88,7 +90,7 @@ namespace LorviTix.ViewModel
                     img_act.ConfirmationNumber = Model.Event.ConfirmationNumber;
                     img_act.Comment = "";
                     img_act.Like = 0;
-                    await _mobileApi.SetAppImageAction(Model.Event.ApiSettings, img_act);
+                    recorded = (await _mobileApi.SetAppImageAction(Model.Event.ApiSettings, img_act)).Item1;
                 }
                 else
                 {
@@ -97,7 +99,7 @@ namespace LorviTix.ViewModel
                     img_act.ConfirmationNumber = Model.Event.ConfirmationNumber;
                     img_act.Comment = "";
                     img_act.Like = 1;
-                    await _mobileApi.SetAppImageAction(Model.Event.ApiSettings, img_act);
+                    recorded = (await _mobileApi.SetAppImageAction(Model.Event.ApiSettings, img_act)).Item1;
                 }
             }
             catch(OperationCanceledException)
@@ -121,6 +123,11 @@ namespace LorviTix.ViewModel
                 App.ReportError(ex, false, "PhotoDetailViewModel.RefreshThumbsUpIconsAsync()", "(UNEXPECTED EXCEPTION)");
                 return;
 
+            }
+            finally
+            {
+                if (item != null && !recorded)
+                    item.LikedPhoto = !item.LikedPhoto;
             }
 
         }

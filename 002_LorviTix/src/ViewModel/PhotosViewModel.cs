@@ -186,6 +186,7 @@ namespace LorviTix.ViewModel
 
         public async Task UnlikePhotoAsync(int index)
         {
+            var recorded = false;
             try
             {
                 // The liked flag is flipped before the request is sent, so the viewer shows the
@@ -200,6 +201,7 @@ namespace LorviTix.ViewModel
                 app.Like = 0;
 
                 var (success, message) = await _mobileApi.SetAppImageAction(Model.Event.ApiSettings, app);
+                recorded = success;
             }
             catch (OperationCanceledException)
             {
@@ -215,11 +217,18 @@ namespace LorviTix.ViewModel
             {
                 App.ReportError(ex, false, "PhotosViewModel.UnlikePhotoAsync()", "(UNEXPECTED EXCEPTION)");
             }
+            finally
+            {
+                // A change the server did not record is taken back.
+                if (!recorded)
+                    Photos[index].LikedPhoto = !Photos[index].LikedPhoto;
+            }
         }
 
 
         public async Task LikePhotoAsync(int index)
         {
+            var recorded = false;
             try
             {
                 Photos[index].LikedPhoto = !Photos[index].LikedPhoto;
@@ -231,6 +240,7 @@ namespace LorviTix.ViewModel
                 app.Like = 1;
 
                 var (success, message) = await _mobileApi.SetAppImageAction(Model.Event.ApiSettings, app);
+                recorded = success;
             }
             catch (OperationCanceledException)
             {
@@ -245,6 +255,12 @@ namespace LorviTix.ViewModel
             catch (Exception ex)
             {
                 App.ReportError(ex, false, "PhotosViewModel.LikePhotoAsync()", "(UNEXPECTED EXCEPTION)");
+            }
+            finally
+            {
+                // A change the server did not record is taken back.
+                if (!recorded)
+                    Photos[index].LikedPhoto = !Photos[index].LikedPhoto;
             }
         }
 
@@ -356,7 +372,7 @@ namespace LorviTix.ViewModel
 
                 // The longest side is scaled down to 1024 px and metadata is dropped. For example,
                 // a 4032x3024 photo becomes about 1024x768.
-                var file = await CrossMedia.Current.PickPhotoAsync(new PickMediaOptions
+                using var file = await CrossMedia.Current.PickPhotoAsync(new PickMediaOptions
                 {
                     PhotoSize = PhotoSize.MaxWidthHeight,
                     MaxWidthHeight = 1024,
@@ -370,7 +386,7 @@ namespace LorviTix.ViewModel
                     return;
 
 
-                var stream = file.GetStreamWithImageRotatedForExternalStorage();
+                using var stream = file.GetStreamWithImageRotatedForExternalStorage();
                 // The stream is rewound so CopyTo reads the whole image from the start.
                 stream.Seek(0, System.IO.SeekOrigin.Begin);
 
@@ -454,7 +470,7 @@ namespace LorviTix.ViewModel
 
                 // The photo is saved under the event's name, or under the app name when the event
                 // name is blank. It is kept out of the device album.
-                var file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
+                using var file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
                 {
                     Directory = string.IsNullOrWhiteSpace(Model?.Event?.Settings?.EventName) ? App.AppConfig.AppName : Model.Event.Settings.EventName,
                     SaveToAlbum = false,
@@ -474,7 +490,7 @@ namespace LorviTix.ViewModel
 
                 // This uses the same rotate, rewind and copy steps as SelectPhoto, so a change to
                 // one usually belongs in both.
-                var stream = file.GetStreamWithImageRotatedForExternalStorage();
+                using var stream = file.GetStreamWithImageRotatedForExternalStorage();
                 stream.Seek(0, System.IO.SeekOrigin.Begin);
 
                 byte[] imageAsBytes = null;

@@ -1,5 +1,7 @@
 using System;
+using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using LorviTix.Api;
@@ -138,11 +140,12 @@ namespace LorviTix.ViewModel
                 // OnDataUpdated raises BarcodeData. While it is still zero, any split passes the
                 // length check.
                 _numberOfBarcodeFields = data.Length;
-                // Fields are joined with a comma and never escaped, so a comma inside any profile
-                // value adds an extra field when the code is split on scan. The field order here
-                // is the index order read in ExecuteScanBarcodeAsync and FinishScanAsync (1 name,
-                // 2 title, 3 company, 4 email, 5 phone, 6 LinkedIn).
-                return string.Join(DELIMITER, data);
+                // Fields are joined with a comma. A value with a comma, or one that starts with a
+                // quote, goes in quotes with its quotes doubled, so it stays one field when the
+                // code is split on scan. The field order here is the index order read in
+                // ExecuteScanBarcodeAsync and FinishScanAsync (1 name, 2 title, 3 company, 4 email,
+                // 5 phone, 6 LinkedIn).
+                return string.Join(DELIMITER, data.Select(p => p != null && (p.Contains(DELIMITER) || p.StartsWith("\"")) ? "\"" + p.Replace("\"", "\"\"") + "\"" : p));
             }
         }
 
@@ -333,7 +336,9 @@ namespace LorviTix.ViewModel
                     // without a message.
                     if (rawData.Contains(DELIMITER))
                     {
-                        _userData = rawData.Split(DELIMITER);
+                        // A field in quotes, with its quotes doubled, may hold commas.
+                        _userData = Regex.Matches(rawData, "(?<=^|,)(?:\"((?:[^\"]|\"\")*)\"(?=,|$)|[^,]*)")
+                            .Select(m => m.Groups[1].Success ? m.Groups[1].Value.Replace("\"\"", "\"") : m.Value).ToArray();
 
                         if (_userData.Length >= _numberOfBarcodeFields)
                         {

@@ -723,7 +723,7 @@ namespace LorviTix.ViewModel
             // in the event list's order.
             Speakers.Clear();
 
-            List<Int32> schedIds = Model.Schedule.Speakers.Select(p => p.SpeakerID).ToList();
+            List<Int32> schedIds = Model.Schedule.Speakers?.Select(p => p.SpeakerID).ToList() ?? new List<Int32>();
 
             foreach(SpeakerDetailModel recentItem in Model.Event.Speakers.Items)
             {

@@ -111,7 +111,9 @@ namespace LorviTix.ViewModel {
 					Posts.Add(new SocialPostViewModel(post, _socialHub, NewPost.UserId, NewPost.UserName,
 						Model.Event.EventId, Model.Event.IsAdmin, Model.PostPermissions[(int)Model.Event.UserProfile.RegCategory])
 					);
-				} catch {}
+				} catch (Exception e) {
+					App.ReportError(e, false, nameof(SocialFeedViewModel)+"."+nameof(UpdatePosts)+"()", post.Id);
+				}
 			}
 		}
 
@@ -196,7 +198,7 @@ namespace LorviTix.ViewModel {
 				}
 				// Scaled to at most 400 px with quality 92 to keep the Base64 string under
 				// MAX_SOCIAL_POST_SIZE in most cases; the size is still checked at submit.
-				MediaFile imageFile = await CrossMedia.Current.PickPhotoAsync(new PickMediaOptions {
+				using MediaFile imageFile = await CrossMedia.Current.PickPhotoAsync(new PickMediaOptions {
 					PhotoSize = PhotoSize.MaxWidthHeight,
 					MaxWidthHeight = 400,
 					CompressionQuality = 92,
@@ -206,7 +208,7 @@ namespace LorviTix.ViewModel {
 				// Null means the user cancelled the picker.
 				if (imageFile == null) { return; }
 
-				Stream stream = imageFile.GetStreamWithImageRotatedForExternalStorage();
+				using Stream stream = imageFile.GetStreamWithImageRotatedForExternalStorage();
 				// Rewinds in case the stream is not at its start before copying.
 				stream.Seek(0, SeekOrigin.Begin);
 				byte[] photoImageData = null;
@@ -236,7 +238,7 @@ namespace LorviTix.ViewModel {
 					await DialogService.DisplayAlert(Localizer.PopupCameraUnavailableTitle, Localizer.PopupCameraUnavailableMessage, Localizer.ButtonLabelOk);
 					return;
 				}
-				MediaFile imageFile = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions {
+				using MediaFile imageFile = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions {
 					Directory = string.IsNullOrWhiteSpace(Model?.Event?.Settings?.EventName) ? App.AppConfig.AppName : Model.Event.Settings.EventName,
 					SaveToAlbum = false,
 					PhotoSize = PhotoSize.MaxWidthHeight,
@@ -248,7 +250,7 @@ namespace LorviTix.ViewModel {
 					SaveMetaData = false
 				});
                 if (imageFile != null) {
-                    Stream stream = imageFile.GetStreamWithImageRotatedForExternalStorage();
+                    using Stream stream = imageFile.GetStreamWithImageRotatedForExternalStorage();
                     stream.Seek(0, SeekOrigin.Begin);
                     byte[] photoImageData = null;
                     using (MemoryStream ms = new MemoryStream()) {

@@ -287,6 +287,8 @@ namespace LorviTix.ViewModel
             }
 
             RaisePropertyChanged(nameof(CommentCount));
+            RaisePropertyChanged(nameof(LikeCount));
+            RaisePropertyChanged(nameof(FlagCount));
 
             UpdatePhoto();
 
@@ -431,13 +433,14 @@ namespace LorviTix.ViewModel
 
         /// <summary>
         /// A post without photo data keeps whatever Photo it already had. The stream factory
-        /// decodes the base64 again each time the image is loaded.
+        /// decodes the base64 of the photo it was made for again each time the image is loaded.
         /// </summary>
         private void UpdatePhoto()
         {
             if (!string.IsNullOrWhiteSpace(_model.Photo))
             {
-                Photo = ImageSource.FromStream(() => new System.IO.MemoryStream(Convert.FromBase64String(_model.Photo)));
+                var photo = _model.Photo;
+                Photo = ImageSource.FromStream(() => new System.IO.MemoryStream(Convert.FromBase64String(photo)));
             }
 
             RaisePropertyChanged(nameof(Photo));
