@@ -119,6 +119,14 @@ namespace LorviTix.Tests
                 var lead = (JsonObject)app.Store.Event(5)["Leads"].AsArray().Single();
                 Assert.Equal(("EXH00001", "DEF67890", "Wants a demo"), ((string)lead["ExhibitorConfirmationNumber"], (string)lead["ConfirmationNumber"], (string)lead["Comments"]));
             }
+
+            // A lead the server cannot be reached for shows as failed.
+            app.Run(() => ((LorviTix.Model.EventModel)EventViewModel.Current.GetModel()).ApiSettings.ServerUrl = "http://127.0.0.1:1/general/");
+            Driver.Scans.Enqueue(GraceBadge);
+            app.Run(() => badge.ScanBarcodeCommand.Execute(null));
+            Assert.True(Phone.WaitUntil(() => badge.ShowScanNotesDialog));
+            app.Run(() => badge.FinishScanCommand.Execute(null));
+            Assert.True(Phone.WaitUntil(() => badge.IsLeadRetrievalFailure));
         }
 
         static CheckInViewModel OpenCheckIn(AppHarness app)

@@ -458,6 +458,12 @@ namespace LorviTix.ViewModel
                     NotifyLeadRetrievalFailure();
                 }
             }
+            catch (Exception ex)
+            {
+                // A timeout or lost connection is reported and shown as a failed lead.
+                App.ReportError(ex, true, "ScanViewModel.LeadRetrievalAsync()", confirmationNumber);
+                NotifyLeadRetrievalFailure();
+            }
             finally
             {
                 IsBusy = false;
