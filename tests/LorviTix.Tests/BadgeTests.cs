@@ -12,7 +12,7 @@ using ZXing.QrCode;
 namespace LorviTix.Tests
 {
     /// <summary>
-    /// Jobs F: my badge, scanning badges into contacts, LinkedIn and leads, and the organizer's
+    /// My badge, scanning badges into contacts, LinkedIn and leads, and the organizer's
     /// check-in by scan, confirmation number and name.
     /// </summary>
     public class BadgeTests

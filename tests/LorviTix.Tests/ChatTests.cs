@@ -9,7 +9,7 @@ using Xunit;
 namespace LorviTix.Tests
 {
     /// <summary>
-    /// Jobs E13–E17: conversations, starting one with chosen participants, sending, deleting and
+    /// Conversations, starting one with chosen participants, sending, deleting and
     /// receiving messages, Grace Hopper (DEF67890) writing from a client of her own.
     /// </summary>
     public class ChatTests

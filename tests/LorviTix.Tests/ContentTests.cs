@@ -11,7 +11,7 @@ using Xunit;
 namespace LorviTix.Tests
 {
     /// <summary>
-    /// Jobs G and H: my profile and photo, web pages and the survey, announcements, the FAQ, maps,
+    /// My profile and photo, web pages and the survey, announcements, the FAQ, maps,
     /// the hotline, marking myself safe, and the about page.
     /// </summary>
     public class ContentTests

@@ -10,7 +10,7 @@ using Xunit;
 namespace LorviTix.Tests
 {
     /// <summary>
-    /// Jobs A, B and I: finding the event, logging in, the data download, the menu, refreshing,
+    /// Finding the event, logging in, the data download, the menu, refreshing,
     /// logging out and the app settings.
     /// </summary>
     public class EventEntryTests

@@ -7,7 +7,7 @@ using Xunit;
 namespace LorviTix.Tests
 {
     /// <summary>
-    /// Jobs D: the attendee, exhibitor, speaker and sponsor directories, contacting someone, and a
+    /// The attendee, exhibitor, speaker and sponsor directories, contacting someone, and a
     /// person's page from an avatar.
     /// </summary>
     public class PeopleTests

@@ -9,7 +9,7 @@ using Xunit;
 namespace LorviTix.Tests
 {
     /// <summary>
-    /// Jobs C: the agenda, the sessions and the registration, ratings, the calendar, locations,
+    /// The agenda, the sessions and the registration, ratings, the calendar, locations,
     /// links, the personal schedule and its entries.
     /// </summary>
     public class ScheduleTests

@@ -12,7 +12,7 @@ using Xunit;
 namespace LorviTix.Tests
 {
     /// <summary>
-    /// Jobs E1–E12 and I3: the live social feed, its posts, likes, comments and flags, and the photo
+    /// The live social feed, its posts, likes, comments and flags, and the photo
     /// gallery with its viewer.
     /// </summary>
     public class SocialTests
