@@ -291,7 +291,7 @@ namespace LorviTix
 					{
 						// Errors are reported, not rethrown, and the list may be left partly
 						// filled.
-						App.ReportError(ex, false, "SearchPageviewModelBase.CreateFilteredList()", "");
+						App.ReportError(ex, false, "SearchPageViewModelBase.CreateFilteredList()", "");
 					}
 				}
 			}

@@ -312,7 +312,7 @@ namespace LorviTix.ViewModel
             }
             catch (Exception ex)
             {
-                App.ReportError(ex, false, "AgendaDetailViewModel.SetAppItemRating()", "(UNEXPECTED EXCEPTION)");
+                App.ReportError(ex, false, "AgendaDetailViewModel.ExecuteSendRatingAsync()", "(UNEXPECTED EXCEPTION)");
             }
         }
 

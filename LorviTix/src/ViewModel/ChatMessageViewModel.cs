@@ -188,7 +188,7 @@ namespace LorviTix.ViewModel
             }
             catch (Exception e) 
             {
-                App.ReportError(e, false, "ChatMessageViewModel.DeleteTappedAsync()", "(UNEXPECTED EXCEPTION)");
+                App.ReportError(e, false, "ChatMessageViewModel.DeleteMessageAsync()", "(UNEXPECTED EXCEPTION)");
             }
         }
 

@@ -210,7 +210,7 @@ namespace LorviTix.ViewModel
             {
                 // Unexpected errors are reported without a dialog, so the user only sees the busy
                 // indicator disappear.
-                App.ReportError(ex, false, awsDescription:"AdminLoginViewModel.ExecuteLoginAsync()", awsDetail:$"(UNEXPECTED EXCEPTION) Username: {Username}");
+                App.ReportError(ex, false, description:"EventAdminLoginViewModel.ExecuteLoginAsync()", detail:$"(UNEXPECTED EXCEPTION) Username: {Username}");
             }
             finally
             {

@@ -141,7 +141,7 @@ namespace LorviTix.ViewModel
             {
                 // Unexpected errors are reported with the entered email and no dialog, leaving the
                 // user on this page.
-                App.ReportError(ex, false, awsDescription:"ForgotLoginViewModel.RequestLoginCredentials()", awsDetail:$"(UNEXPECTED EXCEPTION) Email Address: {EmailAddress}");
+                App.ReportError(ex, false, description:"EventForgotLoginViewModel.RequestLoginCredentials()", detail:$"(UNEXPECTED EXCEPTION) Email Address: {EmailAddress}");
             }
             finally
             {

@@ -316,7 +316,7 @@ namespace LorviTix.ViewModel
             {
                 // Unexpected errors are reported with the entered credential and no dialog is
                 // shown.
-                App.ReportError(ex, false, awsDescription:"EventLoginViewModel.ExecuteLoginAsync()", awsDetail:$"(UNEXPECTED EXCEPTION) Credential: {Model.Credential1}");
+                App.ReportError(ex, false, description:"EventLoginViewModel.ExecuteLoginAsync()", detail:$"(UNEXPECTED EXCEPTION) Credential: {Model.Credential1}");
             }
             finally
             {

@@ -85,7 +85,7 @@ namespace LorviTix.ViewModel
             }
             catch (Exception ex)
             {
-                App.ReportError(ex, false, "SocialCommentViewModel.DeleteCommentAsync()", "(UNEXPECTED EXCEPTION)");
+                App.ReportError(ex, false, "SocialPostCommentViewModel.DeleteCommentAsync()", "(UNEXPECTED EXCEPTION)");
             }
         }
 
