@@ -100,7 +100,7 @@ namespace LorviTix
                 rootPage.IsPresentedChanged += (sender, e) =>
                 {
                     if (rootPage.IsPresented)
-                        (rootPage.Flyout as EventMenuView)?.OnMenuVisibile();
+                        (rootPage.Flyout as EventMenuView)?.OnMenuVisible();
                 };
             }
             rootPage.Detail = new FreshNavigationContainer(FreshPageModelResolver.ResolvePageModel<T>(model));
@@ -173,11 +173,11 @@ namespace LorviTix
         /// throws and shows nothing, so it may be called from any thread; userNotified tells
         /// whether the caller shows its own message.
         /// </summary>
-        public static void ReportError(Exception ex, bool userNotified, string awsDescription, string awsDetail = "")
+        public static void ReportError(Exception ex, bool userNotified, string description, string detail = "")
         {
             try
             {
-                var line = $"[error] {awsDescription} {awsDetail}{(userNotified ? " (user notified)" : "")}: {ex?.GetType().Name}: {ex?.Message}";
+                var line = $"[error] {description} {detail}{(userNotified ? " (user notified)" : "")}: {ex?.GetType().Name}: {ex?.Message}";
                 Console.Error.WriteLine(line);
                 Debug.WriteLine(line);
             }

@@ -155,14 +155,14 @@ namespace LorviTix.Tests
             app.LogIn();
             var menu = EventMenuViewModel.Current;
             var model = app.Run(() => EventViewModel.Current.GetModel() as EventModel);
-            app.Run(() => menu.OnMenuVisibile());
+            app.Run(() => menu.OnMenuVisible());
             Assert.DoesNotContain(app.Run(() => menu.MenuItems.Select(p => p.PageType).ToList()), p => p == Api.EventPage.RefreshEventData);
             lock (app.Store.Lock)
                 EventServer.Store.Profile(app.Store.Event(5), "ABC12345")["Title"] = "Countess";
             app.Run(() =>
             {
                 model.LastDataUpdate = DateTime.UtcNow.AddMinutes(-16);
-                menu.OnMenuVisibile();
+                menu.OnMenuVisible();
                 menu.ItemSelectedCommand.Execute(menu.MenuItems.Single(p => p.PageType == Api.EventPage.RefreshEventData));
             });
             app.WaitFor<EventDataUpdateViewModel>();

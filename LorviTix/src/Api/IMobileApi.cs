@@ -37,7 +37,7 @@ namespace LorviTix.Api
         /// This overload looks up settings by event code instead of by event id.
         /// </summary>
         Task<AppEventSetting> GetAppEventSettings(ApiSettingsModel apiSettings, string eventCode);
-        Task<AppTimeZone> GetAppTimeZone(ApiSettingsModel apiSettings, int eventCode);
+        Task<AppTimeZone> GetAppTimeZone(ApiSettingsModel apiSettings, int eventId);
 
         // Get Menu
         Task<AppMenuItems> GetAppMenuItems(ApiSettingsModel apiSettings, int eventId);
@@ -80,7 +80,7 @@ namespace LorviTix.Api
         Task<Schedule> GetSchedule(ApiSettingsModel apiSettings, int eventId, string regType, DateTime? lastUpdateTime);
 
         // Get Attendee Information
-        Task<AttendeeSessionScheduleDetail> GetAttendeeSesssionScheduleDetail(ApiSettingsModel apiSettings, int eventId, string confirmationNumber, DateTime? lastUpdateTime);
+        Task<AttendeeSessionScheduleDetail> GetAttendeeSessionScheduleDetail(ApiSettingsModel apiSettings, int eventId, string confirmationNumber, DateTime? lastUpdateTime);
         /// <summary>
         /// Per-attendee travel, housing, activity and payment data, each keyed by event id and
         /// confirmation number.
@@ -105,7 +105,7 @@ namespace LorviTix.Api
         /// Ratings are listed per AppItemType but read one at a time by a string item id.
         /// </summary>
         Task<AppItemRatings> GetAppItemRatings(ApiSettingsModel apiSettings, AppItemType itemType, string confirmationNumber);
-        Task<AppItemRating> GetAppItemRating(ApiSettingsModel apiSettings, string itemID, string confirmationNumber);
+        Task<AppItemRating> GetAppItemRating(ApiSettingsModel apiSettings, string itemId, string confirmationNumber);
 
         // Get Scan history
         Task<AppBadgeScans> GetAppBadgeScans(ApiSettingsModel apiSettings, int eventId);
@@ -122,7 +122,7 @@ namespace LorviTix.Api
         Task<AppLeadRetrievals> GetAppLeadRetrievals(ApiSettingsModel apiSettings, int eventId);
 
         // Set Attendee Information
-        Task<Tuple<bool, string>> SetAttendeeSesssionSchedule(ApiSettingsModel apiSettings, AttendeeSessionSchedule appProfile);
+        Task<Tuple<bool, string>> SetAttendeeSessionSchedule(ApiSettingsModel apiSettings, AttendeeSessionSchedule sessionSchedule);
         /// <summary>
         /// Every Set and Delete call returns a success flag paired with a string.
         /// </summary>
@@ -134,7 +134,7 @@ namespace LorviTix.Api
         Task<Tuple<bool, string>> SetAppRegType(ApiSettingsModel apiSettings, AppRegType appRegType);
         Task<Tuple<bool, string>> SetAppImageAction(ApiSettingsModel apiSettings, AppImageAction appImageAction);
         Task<Tuple<bool, string>> SetAppItemRating(ApiSettingsModel apiSettings, AppItemRating appItemRating);
-        Task<Tuple<bool, string>> SetAppItemLog(ApiSettingsModel apiSettings, AppItemLog appItemRating);
+        Task<Tuple<bool, string>> SetAppItemLog(ApiSettingsModel apiSettings, AppItemLog appItemLog);
         // Lead Retrievals
         Task<Tuple<bool, string>> SetAppLeadRetrieval(ApiSettingsModel apiSettings, AppLeadRetrievalData leadRetrievalData);
 

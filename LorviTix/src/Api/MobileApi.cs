@@ -459,7 +459,7 @@ namespace LorviTix.Api
             return await GetApiData<Schedule>(apiSettings, "Schedule?EventId=" + eventId.ToString() + "&RegType=" + EscapeQueryValue(regType), "Schedules", lastUpdateTime);
         }
 
-        public async Task<AttendeeSessionScheduleDetail> GetAttendeeSesssionScheduleDetail(ApiSettingsModel apiSettings, int eventId, string confirmationNumber, DateTime? lastUpdateTime)
+        public async Task<AttendeeSessionScheduleDetail> GetAttendeeSessionScheduleDetail(ApiSettingsModel apiSettings, int eventId, string confirmationNumber, DateTime? lastUpdateTime)
         {
             return await GetApiData<AttendeeSessionScheduleDetail>(apiSettings, "AttendeeSessionScheduleDetail?EventId=" + eventId.ToString() + "&ConfirmationNumber=" + EscapeQueryValue(confirmationNumber), "MySchedules", lastUpdateTime);
         }
@@ -519,7 +519,7 @@ namespace LorviTix.Api
         #endregion
 
         #region Api Set/Update Methods
-        public async Task<Tuple<bool, string>> SetAttendeeSesssionSchedule(ApiSettingsModel apiSettings, AttendeeSessionSchedule sessionSchedule)
+        public async Task<Tuple<bool, string>> SetAttendeeSessionSchedule(ApiSettingsModel apiSettings, AttendeeSessionSchedule sessionSchedule)
         {
             return await SetApiData<AttendeeSessionSchedule>(apiSettings, false, "AttendeeSessionSchedule", sessionSchedule);
         }

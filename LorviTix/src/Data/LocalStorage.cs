@@ -10,13 +10,13 @@ namespace LorviTix.Data
 		{
 			// Returns default(T) when the key is missing or the stored text fails to deserialize;
 			// the error is reported, not thrown.
-			T eventModel = default(T);
+			T storedObject = default(T);
 			
 			if (Application.Current.Properties.ContainsKey(name))
 			{
 				try
 				{
-					eventModel = JsonConvert.DeserializeObject<T>(Application.Current.Properties[name] as string);
+					storedObject = JsonConvert.DeserializeObject<T>(Application.Current.Properties[name] as string);
 				}
 				catch (Exception exc)
 				{
@@ -24,22 +24,22 @@ namespace LorviTix.Data
 				}
 			}
 
-			return eventModel;
+			return storedObject;
 		}
 
 		public void SaveObject<T>(string name, object model)
 		{
 			try
 			{
-				var encodedEventModel = JsonConvert.SerializeObject(model);
+				var encodedModel = JsonConvert.SerializeObject(model);
 
 				if (Application.Current.Properties.ContainsKey(name))
 				{
-					Application.Current.Properties[name] = encodedEventModel;
+					Application.Current.Properties[name] = encodedModel;
 				}
 				else
 				{
-					Application.Current.Properties.Add(name, encodedEventModel);
+					Application.Current.Properties.Add(name, encodedModel);
 				}
 
 				// Properties are written at once, but the save to disk is queued on the main

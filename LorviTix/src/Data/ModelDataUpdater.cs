@@ -563,7 +563,7 @@ namespace LorviTix.Data
             var eventModel = mySessions.Event;
             if (string.IsNullOrWhiteSpace(eventModel.ConfirmationNumber))
                 return true;
-            var schedules = await _mobileApi.GetAttendeeSesssionScheduleDetail(eventModel.ApiSettings, eventModel.EventId, eventModel.ConfirmationNumber, null);
+            var schedules = await _mobileApi.GetAttendeeSessionScheduleDetail(eventModel.ApiSettings, eventModel.EventId, eventModel.ConfirmationNumber, null);
             if (schedules?.MySchedules == null)
                 return false;
             mySessions.MySchedules = schedules.MySchedules.Select(p => new MyScheduleItemModel { Id = p.ID, SessionName = p.SessionName, MyScheduleItem = p }).ToList();

@@ -7,7 +7,7 @@ namespace LorviTix.UI
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FaqCard : StackLayout
     {
-		private bool _answerVisibile = false;
+		private bool _answerVisible = false;
 
 		public FaqCard ()
 		{
@@ -15,17 +15,17 @@ namespace LorviTix.UI
 
 
 			// Start collapsed; both question cards call QuestionTapped.
-			questionCardOpen.IsVisible = _answerVisibile;
-			answerCard.IsVisible = _answerVisibile;
+			questionCardOpen.IsVisible = _answerVisible;
+			answerCard.IsVisible = _answerVisible;
 		}
 		
 		private void QuestionTapped(object sender,EventArgs e)
 		{
-			_answerVisibile = !_answerVisibile;
+			_answerVisible = !_answerVisible;
 			// The open card overlays the closed one in the shared Grid cell, so showing it swaps
 			// the icon without hiding the closed card.
-			questionCardOpen.IsVisible = _answerVisibile;
-			answerCard.IsVisible = _answerVisibile;
+			questionCardOpen.IsVisible = _answerVisible;
+			answerCard.IsVisible = _answerVisible;
 		}
 	}
 }

@@ -27,7 +27,7 @@ namespace LorviTix.View
             EventMenuTiledViewModel vm = BindingContext as EventMenuTiledViewModel;
             if (vm == null) return;
 
-            vm.OnMenuVisibile();
+            vm.OnMenuVisible();
 
             int row = 0;
             bool firstHalfDone = false, half = false;

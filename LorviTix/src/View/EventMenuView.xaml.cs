@@ -13,9 +13,9 @@ namespace LorviTix.View
         /// <summary>
         /// Does nothing unless the binding context is an EventMenuViewModel.
         /// </summary>
-        public void OnMenuVisibile()
+        public void OnMenuVisible()
         {
-            (BindingContext as ViewModel.EventMenuViewModel)?.OnMenuVisibile();
+            (BindingContext as ViewModel.EventMenuViewModel)?.OnMenuVisible();
         }
     }
 }

@@ -28,7 +28,7 @@ namespace LorviTix.View
             // OnAppearing runs every time the page is shown. The flag keeps the handler from being
             // attached twice, which would rebuild the list several times per update.
             if (!_registeredForDataUpdate) {
-                ((FaqViewModel)BindingContext).OnDataUpdateComplete += FaqListViewModel_OnDataUpdateComplete;
+                ((FaqViewModel)BindingContext).OnDataUpdateComplete += FaqViewModel_OnDataUpdateComplete;
                 _registeredForDataUpdate = true;
             }
         }
@@ -36,7 +36,7 @@ namespace LorviTix.View
         #endregion
 
         #region - Local Helpers -
-        private void FaqListViewModel_OnDataUpdateComplete(object sender, EventArgs e)
+        private void FaqViewModel_OnDataUpdateComplete(object sender, EventArgs e)
         {
             if (BindingContext is FaqViewModel faqViewModel) {
 

@@ -32,12 +32,12 @@ namespace LorviTix.View
 			// attached once; otherwise each data update would rebuild the grid several times.
 			if (!_registeredForDataUpdate)
 			{
-				(BindingContext as PhotosViewModel).OnDataUpdateComplete += PhotoListView_OnDataUpdateComplete;
+				(BindingContext as PhotosViewModel).OnDataUpdateComplete += PhotosViewModel_OnDataUpdateComplete;
 				_registeredForDataUpdate = true;
 			}
 		}
 
-		private void PhotoListView_OnDataUpdateComplete(object sender, EventArgs e)
+		private void PhotosViewModel_OnDataUpdateComplete(object sender, EventArgs e)
 		{
 			LoadImages();
 		}

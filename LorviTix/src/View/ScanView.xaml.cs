@@ -23,12 +23,12 @@ namespace LorviTix.View
             // from being attached more than once.
             if (!_registeredForDataUpdate)
             {
-                ((ViewModel.ScanViewModel)BindingContext).OnDataUpdateComplete += PhotoListView_OnDataUpdateComplete;
+                ((ViewModel.ScanViewModel)BindingContext).OnDataUpdateComplete += ScanViewModel_OnDataUpdateComplete;
                 _registeredForDataUpdate = true;
             }
         }
 
-        void PhotoListView_OnDataUpdateComplete(object sender, EventArgs e)
+        void ScanViewModel_OnDataUpdateComplete(object sender, EventArgs e)
         {
             ViewModel.ScanViewModel vm = this.BindingContext as ViewModel.ScanViewModel;
             if (vm != null)

@@ -60,8 +60,6 @@ namespace LorviTix.ViewModel
             var tempColorModel = new EventColorModel();
             tempColorModel.NavigationBack = "#027ADE";
             tempColorModel.NavigationText = "#FFFFFF";
-            tempColorModel.NavigationBack = "#027ADE";
-            tempColorModel.NavigationText = "#FFFFFF";
             var tempFontModel = new EventFontModel();
             tempFontModel.HeaderFontSize = 16;
             tempFontModel.BodyFontSize = 14;
@@ -72,7 +70,7 @@ namespace LorviTix.ViewModel
             EventViewModel.Current.EventIcon = new EventIconViewModel(tempIconModel);
         }
 
-        #region Binidngn Properties
+        #region Binding Properties
 
         public override string PageName
         {

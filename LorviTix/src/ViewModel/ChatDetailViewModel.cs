@@ -47,7 +47,7 @@ namespace LorviTix.ViewModel
         protected override void ViewIsAppearing(object sender, EventArgs e)
         {
             base.ViewIsAppearing(sender, e);
-            EventViewModel.Current.SuppressNotificatiosForChatId = Model.ChatId;
+            EventViewModel.Current.SuppressNotificationsForChatId = Model.ChatId;
             EventViewModel.Current.OnNewChatMessage += OnNewChatMessage;
             // A conversation being started opens on the participant picker.
             IsAddParticipant = NoParticipants;
@@ -58,7 +58,7 @@ namespace LorviTix.ViewModel
         protected override void ViewIsDisappearing(object sender, EventArgs e)
         {
             base.ViewIsDisappearing(sender, e);
-            EventViewModel.Current.SuppressNotificatiosForChatId = null;
+            EventViewModel.Current.SuppressNotificationsForChatId = null;
             EventViewModel.Current.OnNewChatMessage -= OnNewChatMessage;
         }
 
@@ -263,7 +263,7 @@ namespace LorviTix.ViewModel
             if (isParticipant)
                 Model.Participants.Add(Model.Parent.Users.First(p => p.ConfirmationNumber == confirmationNumber));
             Model.ChatId = string.Join(",", Model.Participants.Select(p => p.ConfirmationNumber).Append(OwnConfirmationNumber).Distinct().OrderBy(p => p));
-            EventViewModel.Current.SuppressNotificatiosForChatId = Model.ChatId;
+            EventViewModel.Current.SuppressNotificationsForChatId = Model.ChatId;
             IsShowParticipant = false;
             UpdateParticipants();
             UpdateUserList();

@@ -29,7 +29,7 @@ namespace LorviTix.ViewModel
         private bool _isManualCheckIn = false;
         private string _checkInResultMessage = null;
         private string _registrantName = null;
-        private string _confirmationNumaber = string.Empty;
+        private string _confirmationNumber = string.Empty;
         private bool _isShowRegistrantLookup = false;
         private string _firstName = string.Empty;
         private string _lastName = string.Empty;
@@ -220,12 +220,12 @@ namespace LorviTix.ViewModel
         /// </summary>
         public string ConfirmationNumber
         {
-            get { return _confirmationNumaber?.ToUpperInvariant(); }
+            get { return _confirmationNumber?.ToUpperInvariant(); }
             set
             {
-                if(!string.Equals(_confirmationNumaber, value, StringComparison.Ordinal))
+                if(!string.Equals(_confirmationNumber, value, StringComparison.Ordinal))
                 {
-                    _confirmationNumaber = value?.ToUpperInvariant();
+                    _confirmationNumber = value?.ToUpperInvariant();
                     RaisePropertyChanged(nameof(ConfirmationNumber));
                 }
             }

@@ -203,7 +203,7 @@ namespace LorviTix.ViewModel
                     // Progress is the share of pages whose data update is done, e.g. 3 of 4 pages
                     // gives 0.75.
                     var complete = Event.EventPages.Where(p => p.GetModel().IsDataUpdateComplete).Count();
-                    ProgressComplete = (double)complete / total;
+                    ProgressComplete = complete / total;
                     // The bar stays hidden until at least one page is done.
                     ShowProgress = ProgressComplete > 0;
                 }

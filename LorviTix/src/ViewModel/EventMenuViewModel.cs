@@ -118,7 +118,7 @@ namespace LorviTix.ViewModel
         /// Hides the refresh entry until MinimumEventUpdateMinutes have passed since the last
         /// update; e.g. with 15 minutes and an update at 10:00 UTC it stays hidden until 10:15.
         /// </summary>
-        public void OnMenuVisibile()
+        public void OnMenuVisible()
         {
             _eventManager.EventModel.RefreshEventData.IsPageHidden = (Model.LastDataUpdate + TimeSpan.FromMinutes(App.AppConfig.MinimumEventUpdateMinutes)) > DateTime.UtcNow;
             // MenuItems is rebuilt on each read, so this notification is what makes the hidden

@@ -75,7 +75,7 @@ namespace LorviTix.ViewModel
 
         #endregion
 
-        #region EventModelViewModelBase Implementation
+        #region DataUpdatePageViewModelBase Implementation
 
         public override void Init(object initData)
         {
@@ -179,12 +179,12 @@ namespace LorviTix.ViewModel
                 // EventPages keep the same collection and see only the pages the user may open.
                 EventPages.Clear();
 
-                foreach (DataUpdatePageModelBase dupb in Model.Pages)
+                foreach (DataUpdatePageModelBase page in Model.Pages)
                 {
-                    if (Model.IsPageAuthorized(dupb))
+                    if (Model.IsPageAuthorized(page))
                     {
                         IDataUpdatePageViewModel newView = new DataUpdatePageViewModelBase<DataUpdatePageModelBase>(true);
-                        newView.Init(dupb);
+                        newView.Init(page);
 
                         EventPages.Add(newView);
                     }
@@ -445,19 +445,19 @@ namespace LorviTix.ViewModel
             }
         }
 
-        private string suppressNotificatiosForChatId;
-        public string SuppressNotificatiosForChatId
+        private string suppressNotificationsForChatId;
+        public string SuppressNotificationsForChatId
         {
-            get => suppressNotificatiosForChatId;
+            get => suppressNotificationsForChatId;
             set
             {
-                if (string.Equals(suppressNotificatiosForChatId, value))
+                if (string.Equals(suppressNotificationsForChatId, value))
                 {
                     return;
                 }
 
-                suppressNotificatiosForChatId = value;
-                RaisePropertyChanged("SuppressNotificatiosForChatId");
+                suppressNotificationsForChatId = value;
+                RaisePropertyChanged("SuppressNotificationsForChatId");
             }
         }
 
@@ -1060,7 +1060,7 @@ namespace LorviTix.ViewModel
 
             OnNewChatMessage?.Invoke(this, e);
 
-            if (SuppressNotificatiosForChatId != chatDetails.ChatId)
+            if (SuppressNotificationsForChatId != chatDetails.ChatId)
             {
                 if (e.Message.SenderId != this.Model.UserProfile.ConfirmationNumber && Model.IsDataUpdateComplete)
                 {

@@ -151,22 +151,22 @@ namespace LorviTix.ViewModel
         }
 
 
-        bool _isloadMoreButton;
+        bool _isLoadMoreButton;
 		public bool IsLoadMoreButton
 		{
 			get
 			{
-				return _isloadMoreButton;
+				return _isLoadMoreButton;
 			}
 			set
 			{
 				// Setting the same value raises no change notification.
-				if (_isloadMoreButton == value)
+				if (_isLoadMoreButton == value)
 				{
 					return;
 				}
 
-				_isloadMoreButton = value;
+				_isLoadMoreButton = value;
 				RaisePropertyChanged(nameof(IsLoadMoreButton));
 			}
 		}

@@ -81,25 +81,25 @@ namespace LorviTix.ViewModel
             {
                 if (item is null)
                     return;
-                AppImageAction img_act = new AppImageAction();
+                AppImageAction imageAction = new AppImageAction();
 
                 if(item.LikedPhoto == true)
                 {
                     item.LikedPhoto = false;
-                    img_act.ImageID = item.Model.Id;
-                    img_act.ConfirmationNumber = Model.Event.ConfirmationNumber;
-                    img_act.Comment = "";
-                    img_act.Like = 0;
-                    recorded = (await _mobileApi.SetAppImageAction(Model.Event.ApiSettings, img_act)).Item1;
+                    imageAction.ImageID = item.Model.Id;
+                    imageAction.ConfirmationNumber = Model.Event.ConfirmationNumber;
+                    imageAction.Comment = "";
+                    imageAction.Like = PhotoLikeStatus.UNLIKED;
+                    recorded = (await _mobileApi.SetAppImageAction(Model.Event.ApiSettings, imageAction)).Item1;
                 }
                 else
                 {
                     item.LikedPhoto = true;
-                    img_act.ImageID = item.Model.Id;
-                    img_act.ConfirmationNumber = Model.Event.ConfirmationNumber;
-                    img_act.Comment = "";
-                    img_act.Like = 1;
-                    recorded = (await _mobileApi.SetAppImageAction(Model.Event.ApiSettings, img_act)).Item1;
+                    imageAction.ImageID = item.Model.Id;
+                    imageAction.ConfirmationNumber = Model.Event.ConfirmationNumber;
+                    imageAction.Comment = "";
+                    imageAction.Like = PhotoLikeStatus.LIKED;
+                    recorded = (await _mobileApi.SetAppImageAction(Model.Event.ApiSettings, imageAction)).Item1;
                 }
             }
             catch(OperationCanceledException)

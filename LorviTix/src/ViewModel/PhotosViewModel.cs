@@ -193,14 +193,14 @@ namespace LorviTix.ViewModel
                 // new state at once.
                 Photos[index].LikedPhoto = !Photos[index].LikedPhoto;
 
-                var app = new AppImageAction();
-                app.ImageID = Photos[index].GetModel().Id;
-                app.ConfirmationNumber = Model.Event.ConfirmationNumber;
-                app.Comment = "";
-                // Like = 0 records an unlike. LikePhotoAsync sends the same action with Like = 1.
-                app.Like = 0;
+                var imageAction = new AppImageAction();
+                imageAction.ImageID = Photos[index].GetModel().Id;
+                imageAction.ConfirmationNumber = Model.Event.ConfirmationNumber;
+                imageAction.Comment = "";
+                // UNLIKED records an unlike. LikePhotoAsync sends the same action with LIKED.
+                imageAction.Like = PhotoLikeStatus.UNLIKED;
 
-                var (success, message) = await _mobileApi.SetAppImageAction(Model.Event.ApiSettings, app);
+                var (success, message) = await _mobileApi.SetAppImageAction(Model.Event.ApiSettings, imageAction);
                 recorded = success;
             }
             catch (OperationCanceledException)
@@ -233,13 +233,13 @@ namespace LorviTix.ViewModel
             {
                 Photos[index].LikedPhoto = !Photos[index].LikedPhoto;
 
-                var app = new AppImageAction();
-                app.ImageID = Photos[index].GetModel().Id;
-                app.ConfirmationNumber = Model.Event.ConfirmationNumber;
-                app.Comment = "";
-                app.Like = 1;
+                var imageAction = new AppImageAction();
+                imageAction.ImageID = Photos[index].GetModel().Id;
+                imageAction.ConfirmationNumber = Model.Event.ConfirmationNumber;
+                imageAction.Comment = "";
+                imageAction.Like = PhotoLikeStatus.LIKED;
 
-                var (success, message) = await _mobileApi.SetAppImageAction(Model.Event.ApiSettings, app);
+                var (success, message) = await _mobileApi.SetAppImageAction(Model.Event.ApiSettings, imageAction);
                 recorded = success;
             }
             catch (OperationCanceledException)

@@ -35,7 +35,7 @@ namespace LorviTix.ViewModel
 
         private int _numberOfBarcodeFields;
         private string[] _userData;
-        private string _confirmationNumaber = string.Empty;
+        private string _confirmationNumber = string.Empty;
 
         private bool _isScanning = false;
         private bool _showScanNotesDialog;
@@ -153,11 +153,11 @@ namespace LorviTix.ViewModel
         {
             // Values are stored upper-cased, so the ordinal comparison in the setter can still
             // raise a change when the value differs only in case.
-            get => _confirmationNumaber?.ToUpperInvariant();
+            get => _confirmationNumber?.ToUpperInvariant();
             set
             {
-                if (string.Equals(_confirmationNumaber, value, StringComparison.Ordinal)) return;
-                _confirmationNumaber = value?.ToUpperInvariant();
+                if (string.Equals(_confirmationNumber, value, StringComparison.Ordinal)) return;
+                _confirmationNumber = value?.ToUpperInvariant();
                 RaisePropertyChanged();
             }
         }

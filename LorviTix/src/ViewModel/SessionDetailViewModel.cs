@@ -864,7 +864,7 @@ namespace LorviTix.ViewModel
             }
             catch (Exception e)
             {
-                App.ReportError(e, true, "ExhibitorDetailViewModel.ExecuteSendToWebsiteAsync()", "Website Address: " + url);
+                App.ReportError(e, true, "SessionDetailViewModel.ExecuteSendToWebsiteAsync()", "Website Address: " + url);
 
                 await this.DialogService.DisplayAlert(
                     Localizer.PopupUrlNavigationFailTitle,
@@ -1052,7 +1052,7 @@ namespace LorviTix.ViewModel
                 BusyMessage = ScreenUpdateRegistrationText + "...";
 
                 // Send request to update server.
-                var result = await _mobileApi.SetAttendeeSesssionSchedule(Model.Event.ApiSettings, newSchedule);
+                var result = await _mobileApi.SetAttendeeSessionSchedule(Model.Event.ApiSettings, newSchedule);
                 if (result.Item1)
                 {
                     // Local update on Schedule Page

@@ -124,7 +124,7 @@ namespace LorviTix.ViewModel
 
         #endregion
 
-        #region Methodss
+        #region Methods
 
         private void CreateCategorizedLists()
         {

@@ -83,7 +83,7 @@ namespace LorviTix.ViewModel
                 Tuple<int, int> dimensions = DependencyService.Get<IImageInfo>().GetImageWidthAndHeight(ImageData);
 
                 // Maintain the aspect ratio
-                ImageHeight = (double)App.ScreenWidth * ((double)dimensions.Item2 / (double)dimensions.Item1);
+                ImageHeight = App.ScreenWidth * ((double)dimensions.Item2 / dimensions.Item1);
 
                 // Create image
                 SponsorImage = ImageSource.FromStream(() => new System.IO.MemoryStream(ImageData));
@@ -112,7 +112,7 @@ namespace LorviTix.ViewModel
             }
             catch (Exception ex)
             {
-                App.ReportError(ex, true, "ScheduleSponsorViewModel.ExecuteNavigateToWebsiteAsync()", string.Concat("Website Address: ", LinkUrl));
+                App.ReportError(ex, true, "SponsorLinkViewModel.ExecuteNavigateToWebsiteAsync()", string.Concat("Website Address: ", LinkUrl));
 
                 // Notify the user that the navigation failed
                 await DialogService.DisplayAlert(Localizer.PopupUrlNavigationFailTitle, Localizer.PopupUrlNavigationFailMessage, Localizer.ButtonLabelOk);
