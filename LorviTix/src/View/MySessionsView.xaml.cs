@@ -44,7 +44,7 @@ namespace LorviTix.View
                 sessionList.Children.Clear();
                 foreach (var dayGroup in vm.FilteredGroupedList)
                 {
-					DayCard dayCard = new DayCard() { Margin = (double)5, Day = dayGroup.GroupLabel, Date = dayGroup.GroupSubLabel };
+					DayCard dayCard = new DayCard() { Margin = 5, Day = dayGroup.GroupLabel, Date = dayGroup.GroupSubLabel };
                     sessionList.Children.Add(dayCard);
 					foreach (var sessionCategory in dayGroup)
 					{

@@ -62,28 +62,28 @@ namespace LorviTix.View
 			
 			var count = 0;
 			_photoBrowser.Photos.Clear();
-			foreach(var evImage in viewModel.Photos)
+			foreach(var photo in viewModel.Photos)
 			{
-				var v = new PhotoDetailView
+				var photoView = new PhotoDetailView
 				{
-					BindingContext = evImage
+					BindingContext = photo
 				};
 
-				v.GestureRecognizers.Add(new TapGestureRecognizer
+				photoView.GestureRecognizers.Add(new TapGestureRecognizer
 				{
 					Command = viewModel.PhotoTappedCommand,
-					CommandParameter = evImage,
+					CommandParameter = photo,
 					BindingContext = viewModel
 				});
 
-				photoGrid.Children.Add(v);
+				photoGrid.Children.Add(photoView);
 				// Fills row by row, e.g. photo 4 goes to row 1, column 1.
-				Grid.SetRow(v, count / NUMBER_OF_COLUMNS);
-				Grid.SetColumn(v, count % NUMBER_OF_COLUMNS);
+				Grid.SetRow(photoView, count / NUMBER_OF_COLUMNS);
+				Grid.SetColumn(photoView, count % NUMBER_OF_COLUMNS);
 
                 _photoBrowser.Photos.Add(new Photo
                 {
-					URL = evImage.PhotoUrl,
+					URL = photo.PhotoUrl,
 					Title = ""
                 });
 

@@ -20,46 +20,46 @@ namespace LorviTix.View
             if (BindingContext != null)
             {
                 // Any other context type, or null, leaves the existing cards in place.
-                RegistrantsViewModel registrantsViewModelHere = BindingContext as RegistrantsViewModel;
+                RegistrantsViewModel registrantsViewModel = BindingContext as RegistrantsViewModel;
 
-                if (registrantsViewModelHere != null)
+                if (registrantsViewModel != null)
                 {
                     // Clearing first keeps repeated binding-context changes from stacking
                     // duplicate cards. Cards are built once per change, so later additions to or
                     // removals from RegistrantList show only after the next change.
                     registrantList.Children.Clear();
-                    foreach (RegistrantDetailViewModel rdv in registrantsViewModelHere.RegistrantList)
+                    foreach (RegistrantDetailViewModel registrant in registrantsViewModel.RegistrantList)
                     {
                         UI.ScheduleCard registrantCard = new UI.ScheduleCard
                         {
                             Margin = new Thickness(5, 0, 5, 5),
-                            Title = rdv.Name,
-                            Details = rdv.MobileNumber,
-                            BindingContext = rdv
+                            Title = registrant.Name,
+                            Details = registrant.MobileNumber,
+                            BindingContext = registrant
                         };
 
                         //adding a tap gesture to the card
                         registrantCard.GestureRecognizers.Add(new TapGestureRecognizer()
                         {
-                            Command = registrantsViewModelHere.ItemSelectedCommand,
-                            CommandParameter = rdv,
-                            BindingContext = registrantsViewModelHere
+                            Command = registrantsViewModel.ItemSelectedCommand,
+                            CommandParameter = registrant,
+                            BindingContext = registrantsViewModel
                         });
 
                         //changing all the colors of the RegistrantDetailViewModel's card
                         Binding textColorBinding = new Binding
                         {
                             Path = "ListTextColor",
-                            Source = rdv
+                            Source = registrant
                         };
-                        // Each binding names rdv as its Source, so colours and icon follow that
+                        // Each binding names registrant as its Source, so colours and icon follow that
                         // registrant's properties.
                         registrantCard.SetBinding(UI.ScheduleCard.TextColorProperty, textColorBinding);
 
                         Binding cardColorBinding = new Binding
                         {
                             Path = "ListCardColor",
-                            Source = rdv
+                            Source = registrant
                         };
                         registrantCard.SetBinding(UI.ScheduleCard.CardColorProperty, cardColorBinding);
 
@@ -67,7 +67,7 @@ namespace LorviTix.View
                         Binding registrationStatusIcon = new Binding
                         {
                             Path = "RegistrationStatusIcon",
-                            Source = rdv
+                            Source = registrant
                         };
                         registrantCard.SetBinding(UI.ScheduleCard.IconProperty, registrationStatusIcon);
                         registrantList.Children.Add(registrantCard);

@@ -860,7 +860,7 @@ namespace LorviTix.ViewModel
                 {
                     if (isMyPost)
                     {
-                        INotificationResult nr = null;
+                        INotificationResult notificationResult = null;
 
                         if (e.Post?.Likes != null)
                         {
@@ -899,7 +899,7 @@ namespace LorviTix.ViewModel
                                     {
                                         NewSocialPostLikeShown = true;
 
-                                        nr = await ToastNotificator.Notify(new NotificationOptions
+                                        notificationResult = await ToastNotificator.Notify(new NotificationOptions
                                         {
                                             Title = title,
                                             Description = description,
@@ -946,7 +946,7 @@ namespace LorviTix.ViewModel
                                     {
                                         NewSocialPostCommentShown = true;
 
-                                        nr = await ToastNotificator.Notify(new NotificationOptions
+                                        notificationResult = await ToastNotificator.Notify(new NotificationOptions
                                         {
                                             Title = title,
                                             Description = description,
@@ -957,9 +957,9 @@ namespace LorviTix.ViewModel
                             }
                         }
 
-                        // nr holds the last pop-up shown; if both like and comment pop-ups appear,
-                        // only a click on the comment one opens the feed.
-                        if (nr != null && nr.Action == NotificationAction.Clicked)
+                        // notificationResult holds the last pop-up shown; if both like and comment
+                        // pop-ups appear, only a click on the comment one opens the feed.
+                        if (notificationResult != null && notificationResult.Action == NotificationAction.Clicked)
                         {
                             // Navigation runs on the main thread because this handler can be
                             // called from a hub thread.
@@ -1080,7 +1080,7 @@ namespace LorviTix.ViewModel
 
                         if (!string.IsNullOrWhiteSpace(title) && !string.IsNullOrWhiteSpace(description))
                         {
-                            var nr = await ToastNotificator.Notify(new NotificationOptions
+                            var notificationResult = await ToastNotificator.Notify(new NotificationOptions
                             {
                                 Title = title,
                                 Description = description,
@@ -1088,7 +1088,7 @@ namespace LorviTix.ViewModel
                             });
 
                             // A click opens the chat page with this chat set as ActiveChat.
-                            if (nr.Action == NotificationAction.Clicked)
+                            if (notificationResult.Action == NotificationAction.Clicked)
                             {
                                 ActiveChat = chatDetails;
 

@@ -92,8 +92,8 @@ namespace LorviTix.ViewModel
 							foreach(var session in sessions)
 							{
 								var vm = new MyScheduleDetailViewModel();
-								var obj = new SessionDetailModel() { Session = session, Schedule = schedule, MySessions = Model.Event.MySessions, Parent = Model.Event.Sessions };
-								vm.Init(obj);
+								var sessionDetail = new SessionDetailModel() { Session = session, Schedule = schedule, MySessions = Model.Event.MySessions, Parent = Model.Event.Sessions };
+								vm.Init(sessionDetail);
 								FullList.Add(vm);
 							}
 						}

@@ -45,8 +45,8 @@ namespace LorviTix.ViewModel
 						// Each entry gets the API, updater and this list as context, so a detail
 						// opened here can act on the chosen sessions.
 						var vm = new SessionDetailViewModel(_mobileApi, _modelDataUpdater, this, false);
-						var obj = new SessionDetailModel() { Session = session, Schedule = schedule, MySessions = Model.Event.MySessions, Parent = Model.Event.Sessions };
-						vm.Init(obj);
+						var sessionDetail = new SessionDetailModel() { Session = session, Schedule = schedule, MySessions = Model.Event.MySessions, Parent = Model.Event.Sessions };
+						vm.Init(sessionDetail);
 						FullList.Add(vm);
 					}
 				}

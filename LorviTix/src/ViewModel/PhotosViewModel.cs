@@ -402,7 +402,7 @@ namespace LorviTix.ViewModel
                 {
                     // ID 0 marks a new image. Base64 grows the payload by a third, so 300,000
                     // bytes are sent as 400,000 characters.
-                    var obj = new GalleryImageInfo
+                    var galleryImage = new GalleryImageInfo
                     {
                         ID = 0,
                         EventID = Model.Event.EventId,
@@ -411,7 +411,7 @@ namespace LorviTix.ViewModel
                         Base64String = Convert.ToBase64String(imageAsBytes)
                     };
 
-                    var (successful, message) = await _mobileApi.SetAppImageGallery(Model.Event.ApiSettings, obj);
+                    var (successful, message) = await _mobileApi.SetAppImageGallery(Model.Event.ApiSettings, galleryImage);
                     success = successful;
                 }
 
@@ -503,7 +503,7 @@ namespace LorviTix.ViewModel
                 var success = false;
                 if (imageAsBytes != null)
                 {
-                    var obj = new GalleryImageInfo
+                    var galleryImage = new GalleryImageInfo
                     {
                         ID = 0,
                         EventID = Model.Event.EventId,
@@ -512,7 +512,7 @@ namespace LorviTix.ViewModel
                         Base64String = Convert.ToBase64String(imageAsBytes)
                     };
 
-                    var (successful, message) = await _mobileApi.SetAppImageGallery(Model.Event.ApiSettings, obj);
+                    var (successful, message) = await _mobileApi.SetAppImageGallery(Model.Event.ApiSettings, galleryImage);
                     success = successful;
                 }
 

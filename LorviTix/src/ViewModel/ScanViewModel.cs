@@ -433,14 +433,14 @@ namespace LorviTix.ViewModel
                 BusyMessage = Localizer.ScreenUpdateCheckingIn + "...";
                 IsBusy = true;
 
-                var myData = new AppLeadRetrievalData()
+                var leadRetrievalData = new AppLeadRetrievalData()
                 {
                     ExhibitorConfirmationNumber = Model.Event.ConfirmationNumber,
                     ConfirmationNumber = confirmationNumber,
                     Comments = ScanNotes
                 };
 
-                var result = await _mobileApi.SetAppLeadRetrieval(Model.Event.ApiSettings, myData);
+                var result = await _mobileApi.SetAppLeadRetrieval(Model.Event.ApiSettings, leadRetrievalData);
 
                 // Busy is cleared before the success notice, so the overlay does not stay up
                 // during the 2.5 s banner. The finally block covers failures and exceptions.
