@@ -13,7 +13,7 @@ namespace LorviTix
     /// </summary>
     public class Localizer
     {
-        #region Iterator/Singleton
+        #region Singleton
         /// <summary>
         /// Stays null until Init runs. Callers must call Init after the ILocalStorage registration
         /// exists, because the constructor resolves it from the FreshMvvm container.
@@ -25,7 +25,7 @@ namespace LorviTix
             // Instance, and any unsaved changes it held, are dropped.
             Instance = new Localizer();
         }
-        #endregion Iterator/Singleton
+        #endregion Singleton
 
         #region Class Members
 
@@ -291,10 +291,10 @@ namespace LorviTix
                     {
                         // IndexOf returns the first equal item, so duplicate entries after the
                         // first stay unmarked and are reported as unused.
-                        int resID = _localizerModel.Items.IndexOf(model);
-                        if (resID >= 0 && resID < _languageUsed.Length)
+                        int itemIndex = _localizerModel.Items.IndexOf(model);
+                        if (itemIndex >= 0 && itemIndex < _languageUsed.Length)
                         {
-                            _languageUsed[resID] = true;
+                            _languageUsed[itemIndex] = true;
                         }
                     }
                 }

@@ -81,14 +81,14 @@ namespace LorviTix.Api
             {
                 // The timestamp goes out as date, an encoded space, then time, for example
                 // 2024-03-07 14:05:09 gives "03/07/2024%2014:05:09", whatever the device culture.
-                var dtENComparable = lastUpdateTime.Value.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) + "%20" + lastUpdateTime.Value.ToString("HH:mm:ss", CultureInfo.InvariantCulture);
+                var modifiedDate = lastUpdateTime.Value.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) + "%20" + lastUpdateTime.Value.ToString("HH:mm:ss", CultureInfo.InvariantCulture);
 
                 // The parameter is appended with '&' when the call already has a query string, and
                 // with '?' otherwise.
                 if (fullApiString.Contains("?"))
-                    fullApiString = fullApiString + "&modifiedDate=" + dtENComparable;
+                    fullApiString = fullApiString + "&modifiedDate=" + modifiedDate;
                 else
-                    fullApiString = fullApiString + "?modifiedDate=" + dtENComparable;
+                    fullApiString = fullApiString + "?modifiedDate=" + modifiedDate;
             }
 
             try

@@ -18,10 +18,10 @@ namespace LorviTix.View
 
 		protected void Photo_Tapped (object sender, EventArgs e)
 		{
-			var p = sender as Image;
+			var image = sender as Image;
 			// Grid children and browser photos are added in the same order, so a child's index is
 			// its photo's index.
-			_photoBrowser.StartIndex = photoGrid.Children.IndexOf (p);
+			_photoBrowser.StartIndex = photoGrid.Children.IndexOf (image);
 			_photoBrowser.Show ();
 		}
 
